@@ -4,10 +4,7 @@ using System.Collections.Generic;
 
 using SSUnityGameLib;
 using Protocol;
-using ProtocolUtil = Protocol.Util;
 using JellyBubble;
-using JellyBubble.TWEEN;
-using JellyBubble.TIME;
 
 public class AvatarShopUI : MonoBehaviour
 {

@@ -8,8 +8,6 @@ using System.Linq;
 using SSUnityGameLib;
 using JellyBubble;
 
-using PlayerCharacter;
-using EnemyCharacter;
 
 using Protocol;
 

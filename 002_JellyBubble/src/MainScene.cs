@@ -3,9 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using JellyBubble;
-using JellyBubble.Res;
 using Protocol;
-using Dortania.Nice;
 
 public class MainScene : BaseScene
 {

@@ -3,9 +3,6 @@ using System;
 using System.Collections.Generic;
 using Protocol;
 using JellyBubble;
-using JellyBubble.NetworkObjectModel;
-using SampleClassLibrary;
-using UIObject = JellyBubble.UIObject;
 
 public class MainSceneUI : MonoBehaviour
 {

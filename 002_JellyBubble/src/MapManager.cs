@@ -3,11 +3,9 @@
  */
 using UnityEngine;
 using System.Collections;
-using BaseUtil;
 using JellyBubble;
 using System.Collections.Generic;
 using Protocol;
-using Defines;
 
 /// <summary>
 /// \brief this class defines map manager behaviour

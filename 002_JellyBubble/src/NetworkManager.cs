@@ -1,9 +1,5 @@
 using UnityEngine;
 using JellyBubble;
-using ServerGamePacket;
-using Jellyking.Net;
-using Jellyking;
-using Loading.Network;
 
 /// <summary>
 /// Carries the action to run when a request finishes, along with its data.

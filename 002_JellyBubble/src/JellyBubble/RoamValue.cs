@@ -19,7 +19,7 @@ namespace JellyBubble
 		private int 	_dataSize;				//size of value in block
 		private byte[] 	_buffers; 				//super long array used to hide data in
 
-		private Random  _rand   = new Random();
+		private System.Random  _rand   = new System.Random();
 		private ITypeUtility<_DataType> _typeUtility= new TypeUtility() as ITypeUtility<_DataType>;
 
 		public RoamValue()
