@@ -1,0 +1,226 @@
+// The host's part: does what the Unity player does. It registers the server and device stand-ins,
+// loads IntroScene with the objects that the code uses but never makes (each as a scene would hold
+// it, as soon as its class is in the build), then runs frames of fixed game time and obeys
+// commands, one a line, from a script file or stdin:
+//   wait SECONDS | tilt X | key NAME | dump [PATH] | scene | quit
+//   (click PATH, type PATH TEXT, touch X Y, swipe X1 Y1 X2 Y2: with the toolkits' stand-ins)
+// Debug output and dumps go to stdout. Tests use Boot, Exec and WaitUntil in process.
+//   dotnet run --project stubs/Player -- [script]
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Player
+{
+	// Object name, then the component classes it holds.
+	static readonly string[][] SceneHeld =
+	{
+		new[] { "SoundManager", "SoundManager" },
+		new[] { "MainGameObject", "Constants", "FPSMonitor" },
+		new[] { "GooglePlayDataManager", "GooglePlayDataManager" },
+		new[] { "UnityAdManager", "UnityAdManager" },
+		new[] { "TnkAdManager", "TnkAdManager" },
+		new[] { "FacebookManager", "FacebookManager" },
+	};
+
+	public static int Main(string[] args)
+	{
+		Boot(null);
+		var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		string line;
+		while (!Runtime.HasQuit && (line = input.ReadLine()) != null)
+			Exec(line);
+		if (!Runtime.HasQuit)
+			Application.Quit();
+		return 0;
+	}
+
+	// dataPath: the device's folder (PlayerPrefs, downloads, saves); null keeps Runtime.DataPath.
+	public static void Boot(string dataPath)
+	{
+		if (dataPath != null)
+			Runtime.DataPath = dataPath;
+		foreach (var name in new[] { "Assembly-CSharp", "Toolkits", "SDKs" })
+			Assembly.Load(name);
+		Runtime.Reset();
+
+		Servers.TimeServer.Register();
+
+		Application.LoadLevel("IntroScene");
+		Runtime.Frame();
+		foreach (var held in SceneHeld)
+		{
+			GameObject go = null;
+			for (int i = 1; i < held.Length; i++)
+			{
+				var type = Runtime.FindType(held[i]);
+				if (type == null)
+					continue;
+				if (go == null)
+					go = new GameObject(held[0]);
+				go.AddComponent(type);
+			}
+		}
+	}
+
+	// Runs one command line; returns what was printed meanwhile (it is printed too).
+	public static string Exec(string commandLine)
+	{
+		var original = Console.Out;
+		var captured = new StringWriter();
+		Console.SetOut(new Tee(original, captured));
+		try
+		{
+			Run(commandLine.Trim());
+		}
+		catch (Exception e)
+		{
+			Console.Out.WriteLine("Error: " + commandLine + ": " + e.Message);
+		}
+		finally
+		{
+			Console.SetOut(original);
+		}
+		return captured.ToString();
+	}
+
+	// Runs frames until the condition holds or maxSeconds of game time have passed.
+	public static bool WaitUntil(Func<bool> condition, float maxSeconds)
+	{
+		float end = Time.realtimeSinceStartup + maxSeconds;
+		while (!condition())
+		{
+			if (Runtime.HasQuit || Time.realtimeSinceStartup >= end)
+				return false;
+			Runtime.Frame();
+		}
+		return true;
+	}
+
+	static void Run(string line)
+	{
+		if (line.Length == 0 || line.StartsWith("#"))
+			return;
+		var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		var rest = words.Length > 1 ? line.Substring(words[0].Length).Trim() : "";
+		switch (words[0])
+		{
+			case "wait":
+				float seconds = Number(words[1]);
+				WaitUntil(() => false, seconds);
+				break;
+			case "tilt":
+				var a = Input.acceleration;
+				Input.acceleration = new Vector3(Number(words[1]), a.y, a.z);
+				break;
+			case "key":
+				Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+				Runtime.Frame();
+				break;
+			case "dump":
+				if (rest.Length == 0)
+				{
+					foreach (var go in Runtime.Objects)
+						if (go.transform.parent == null && go.activeSelf)
+							Dump(go, 0);
+				}
+				else
+				{
+					var found = FindActive(rest);
+					if (found == null)
+						Console.Out.WriteLine("No active object " + rest);
+					else
+						Dump(found, 0);
+				}
+				break;
+			case "scene":
+				Console.Out.WriteLine(Application.loadedLevelName);
+				break;
+			case "quit":
+				Application.Quit();
+				break;
+			// click, type, touch and swipe come with the toolkits' stand-ins (NGUI, EasyTouch).
+			default:
+				Console.Out.WriteLine("Unknown command: " + line);
+				break;
+		}
+	}
+
+	static float Number(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	// The active object whose path ends with path; none is made.
+	public static GameObject FindActive(string path)
+	{
+		foreach (var go in Runtime.Objects)
+			if (go.activeInHierarchy && ("/" + PathOf(go)).EndsWith("/" + path.TrimStart('/')))
+				return go;
+		return null;
+	}
+
+	public static string PathOf(GameObject go)
+	{
+		var path = go.name;
+		for (var t = go.transform.parent; t != null; t = t.parent)
+			path = t.name + "/" + path;
+		return path;
+	}
+
+	static void Dump(GameObject go, int depth)
+	{
+		Console.Out.WriteLine(new string(' ', depth * 2) + go.name + " " + go.transform.position + Describe(go));
+		foreach (Transform child in go.transform)
+			if (child.gameObject.activeSelf)
+				Dump(child.gameObject, depth + 1);
+	}
+
+	// What a person would see of the object besides its place (labels' text, sprite names: added
+	// with the toolkits' stand-ins).
+	static string Describe(GameObject go)
+	{
+		var sb = new StringBuilder();
+		foreach (var sr in go.GetComponentsInChildren<SpriteRenderer>())
+			if (sr.gameObject == go && sr.sprite != null)
+				sb.Append(" sprite=" + sr.sprite.name);
+		return sb.ToString();
+	}
+
+	// Writes to the console and to the capture of Exec.
+	class Tee : TextWriter
+	{
+		readonly TextWriter a, b;
+
+		public Tee(TextWriter a, TextWriter b)
+		{
+			this.a = a;
+			this.b = b;
+		}
+
+		public override Encoding Encoding
+		{
+			get { return a.Encoding; }
+		}
+
+		public override void Write(char value)
+		{
+			a.Write(value);
+			b.Write(value);
+		}
+
+		public override void Write(string value)
+		{
+			a.Write(value);
+			b.Write(value);
+		}
+
+		public override void Flush()
+		{
+			a.Flush();
+		}
+	}
+}
