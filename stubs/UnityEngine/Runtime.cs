@@ -7,6 +7,8 @@
 //   Reset()      destroys everything, zeroes time, clears the registries (for tests)
 //   DataPath     folder of what a device keeps (PlayerPrefs, downloads, saves): env JELLYBUBBLE_DATA
 //   Objects      the scene's objects, in the order they were made; HasQuit after Application.Quit
+//   Pause(p)     the device sends the app to the background (true) or back (false):
+//                OnApplicationPause(p) to every script
 //   FindType(n)  a loaded type by name (scenes, the player's scene-held objects)
 using System;
 using System.Collections;
@@ -60,7 +62,7 @@ namespace UnityEngine
 				}
 			}
 
-			Message("Update");
+			Message("Update", true);
 
 			var due = invokes.FindAll(i => i.at <= Time.time);
 			due.Sort((a, b) => a.at.CompareTo(b.at));
@@ -80,8 +82,8 @@ namespace UnityEngine
 			}
 			coroutines.RemoveAll(c => c.done);
 
-			Message("LateUpdate");
-			Message("OnGUI");
+			Message("LateUpdate", true);
+			Message("OnGUI", true);
 
 			var dueDestroys = destroys.FindAll(d => d.Value <= Time.time);
 			destroys.RemoveAll(d => d.Value <= Time.time);
@@ -131,7 +133,7 @@ namespace UnityEngine
 		{
 			if (HasQuit)
 				return;
-			Message("OnApplicationQuit");
+			Message("OnApplicationQuit", false);
 			PlayerPrefs.Save();
 			HasQuit = true;
 		}
@@ -156,11 +158,16 @@ namespace UnityEngine
 			return list;
 		}
 
-		static void Message(string name)
+		public static void Pause(bool paused)
+		{
+			Message("OnApplicationPause", false, paused);
+		}
+
+		static void Message(string name, bool startedOnly, object arg = null)
 		{
 			foreach (var mb in Behaviours())
-				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled)
-					Send(mb, name);
+				if ((mb.started || !startedOnly && mb.awoken) && !mb.destroyed && mb.isActiveAndEnabled)
+					Send(mb, name, arg);
 		}
 
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -282,14 +289,15 @@ namespace UnityEngine
 			}
 		}
 
-		// Application.LoadLevel at the end of the frame: what is not kept is destroyed, then the
+		// Application.LoadLevel at the end of the frame: what is not kept (DontDestroyOnLoad,
+		// HideFlags.DontSave) is destroyed, then the
 		// scene is made as a root object with the component of the scene's name.
 		static void LoadPendingLevel()
 		{
 			var name = pendingLevel;
 			pendingLevel = null;
 			foreach (var go in objects.ToArray())
-				if (go.transform.parent == null && !go.keepOnLoad)
+				if (go.transform.parent == null && !go.keepOnLoad && (go.hideFlags & HideFlags.DontSave) != HideFlags.DontSave)
 					DestroyNow(go);
 			Application.loadedLevelName = name;
 			var scene = new GameObject(name);
