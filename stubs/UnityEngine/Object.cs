@@ -212,6 +212,7 @@ namespace UnityEngine
 		{
 			var so = (T)Activator.CreateInstance(typeof(T), true);
 			so.name = typeof(T).Name;
+			Runtime.scriptables.Add(so);
 			Runtime.Send(so, "Awake");
 			Runtime.Send(so, "OnEnable");
 			return so;

@@ -29,6 +29,7 @@ namespace UnityEngine
 
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
+		internal static readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		internal static string pendingLevel;
 
@@ -100,6 +101,9 @@ namespace UnityEngine
 				if (go.transform.parent == null)
 					DestroyNow(go);
 			objects.Clear();
+			foreach (var so in scriptables)
+				DestroyNow(so);
+			scriptables.Clear();
 			coroutines.Clear();
 			invokes.Clear();
 			destroys.Clear();
