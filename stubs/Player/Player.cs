@@ -3,7 +3,8 @@
 // it, as soon as its class is in the build), then runs frames of fixed game time and obeys
 // commands, one a line, from a script file or stdin:
 //   wait SECONDS | tilt X | key NAME | dump [PATH] | scene | quit
-//   (click PATH, type PATH TEXT, touch X Y, swipe X1 Y1 X2 Y2: with the toolkits' stand-ins)
+//   click PATH | type PATH TEXT (PATH without spaces) | touch X Y | swipe X1 Y1 X2 Y2 (screen
+//   fractions, 0 0 at the bottom left): through the toolkits' stand-ins (ToolkitInput)
 // Debug output and dumps go to stdout. Tests use Boot, Exec and WaitUntil in process.
 //   dotnet run --project stubs/Player -- [script]
 using System;
@@ -142,7 +143,21 @@ public static class Player
 			case "quit":
 				Application.Quit();
 				break;
-			// click, type, touch and swipe come with the toolkits' stand-ins (NGUI, EasyTouch).
+			case "click":
+				if (!ToolkitInput.Click(rest))
+					Console.Out.WriteLine("No active object " + rest);
+				break;
+			case "type":
+				var text = words.Length > 2 ? rest.Substring(words[1].Length).Trim() : "";
+				if (!ToolkitInput.Type(words[1], text))
+					Console.Out.WriteLine("No active enabled input " + words[1]);
+				break;
+			case "touch":
+				ToolkitInput.Touch(Number(words[1]), Number(words[2]));
+				break;
+			case "swipe":
+				ToolkitInput.Swipe(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
+				break;
 			default:
 				Console.Out.WriteLine("Unknown command: " + line);
 				break;
@@ -179,11 +194,11 @@ public static class Player
 				Dump(child.gameObject, depth + 1);
 	}
 
-	// What a person would see of the object besides its place (labels' text, sprite names: added
-	// with the toolkits' stand-ins).
+	// What a person would see of the object besides its place (sprites; labels' text and NGUI
+	// sprite names through the toolkits' stand-ins).
 	static string Describe(GameObject go)
 	{
-		var sb = new StringBuilder();
+		var sb = new StringBuilder(ToolkitInput.Describe(go));
 		foreach (var sr in go.GetComponentsInChildren<SpriteRenderer>())
 			if (sr.gameObject == go && sr.sprite != null)
 				sb.Append(" sprite=" + sr.sprite.name);
