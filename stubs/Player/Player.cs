@@ -49,6 +49,7 @@ public static class Player
 		Runtime.Reset();
 
 		Servers.TimeServer.Register();
+		Servers.RankingServer.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
