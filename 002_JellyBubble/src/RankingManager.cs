@@ -68,7 +68,8 @@ public class RankingManager : MonoBehaviourSingleton<RankingManager>
 			return;
 		}
 
-		StartCoroutine(RequestRefresh());
+		var url = string.Format("{0}list?user_id={1}&count={2}", _rankServerUrl, Uri.EscapeDataString(_userId), _numTopRank);
+		StartCoroutine(RequestRefresh(url));
 	}
 
 	/// <summary>
@@ -146,9 +147,8 @@ public class RankingManager : MonoBehaviourSingleton<RankingManager>
 		PostEvent(www.error == null);
 	}
 
-	IEnumerator RequestRefresh()
+	IEnumerator RequestRefresh(string url)
 	{
-		var url = string.Format("{0}list?user_id={1}&count={2}", _rankServerUrl, Uri.EscapeDataString(_userId), _numTopRank);
 		var www = new WWW(url);
 		bool succ = false;
 
