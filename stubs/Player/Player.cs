@@ -49,6 +49,7 @@ public static class Player
 		Runtime.Reset();
 
 		Servers.TimeServer.Register();
+		Devices.BillingDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
