@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 
 public class JSONObject
 {
-	public enum Type
+	enum Type
 	{
 		NULL,
 		STRING,
@@ -19,9 +19,10 @@ public class JSONObject
 		BOOL,
 	}
 
-	public Type type = Type.OBJECT;
+	Type type = Type.OBJECT;
+	readonly List<string> keys = new List<string>();
+
 	public List<JSONObject> list = new List<JSONObject>();
-	public List<string> keys = new List<string>();
 	public string str;
 
 	// A number's or a bool's value as written.
