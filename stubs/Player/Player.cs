@@ -50,6 +50,7 @@ public static class Player
 
 		Servers.TimeServer.Register();
 		Servers.RankingServer.Register();
+		Devices.BillingDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
