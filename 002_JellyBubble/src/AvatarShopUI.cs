@@ -281,7 +281,7 @@ public class AvatarShopUI : MonoBehaviour
             }
             else if (CheckConditionBuy(costumes[_idxSelected]) && IsPayable(costumes[_idxSelected]))
             {
-                if (costumes[_idxSelected].priceType == PriceType.AD || costumes[_idxSelected].priceType == PriceType.FREE)
+                if (costumes[_idxSelected].priceType == PriceType.P_Reward || costumes[_idxSelected].priceType == PriceType.P_Default)
                 {
                     OnBuyAvatar(_idxSelected);
                 }
@@ -481,7 +481,7 @@ public class AvatarShopUI : MonoBehaviour
             if (own == false)
             {
                 string strPrice;
-                if (costumes[idx].priceType == PriceType.AD || costumes[idx].priceType == PriceType.FREE)
+                if (costumes[idx].priceType == PriceType.P_Reward || costumes[idx].priceType == PriceType.P_Default)
                     strPrice = StringTable.ExistString("str.btn.reward") ? StringTable.Get("str.btn.reward") : "Free";
                 else if (costumes[idx].price == 0)
                     strPrice = string.Format("{0}", costumes[idx].price);
@@ -542,11 +542,11 @@ public class AvatarShopUI : MonoBehaviour
 
     private bool IsPayable(MsgShopCostume costume)
     {
-        if (costume.priceType == PriceType.GOLD)
+        if (costume.priceType == PriceType.P_Gold)
         {
             return UserDataManager.instance.IsPayable(costume.price);
         }
-        else if (costume.priceType == PriceType.AD || costume.priceType == PriceType.FREE)
+        else if (costume.priceType == PriceType.P_Reward || costume.priceType == PriceType.P_Default)
         {
             return true;
         }
@@ -556,7 +556,7 @@ public class AvatarShopUI : MonoBehaviour
     private bool BuyAvatar(MsgShopCostume costume, uint idx)
     {
         bool succ = false;
-        if (costume.priceType == PriceType.GOLD)
+        if (costume.priceType == PriceType.P_Gold)
         {
             if (UserDataManager.instance.IsPayable(costume.price))
             {
@@ -565,8 +565,8 @@ public class AvatarShopUI : MonoBehaviour
                 succ = true;
             }
         }
-        else if (costume.priceType == PriceType.AD
-            || costume.priceType == PriceType.FREE)
+        else if (costume.priceType == PriceType.P_Reward
+            || costume.priceType == PriceType.P_Default)
         {
             UserDataManager.instance.CollectAvatar(costume, idx);
             succ = true;

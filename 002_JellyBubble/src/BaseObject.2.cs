@@ -15,6 +15,7 @@ public class BaseObject
 		Invisible	= (1 << 1),
 		Removed		= (1 << 2),
 		Fever		= (1 << 3),
+		BeingDestroyed	= (1 << 4),
 	}
 
 	/// <summary>

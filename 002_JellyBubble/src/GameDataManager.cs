@@ -116,7 +116,7 @@ public class GameDataManager : ScriptableObject
 		
 		_baseObjectList.Clear();	
 		
-		for( int i = 0; i < (int)BaseObject.ObjectType.CNT; i++ )
+		for( int i = 0; i < (int)BaseObject.ObjectType.Count; i++ )
 		{
 			GameObject go = null;
 			
@@ -129,37 +129,37 @@ public class GameDataManager : ScriptableObject
 			case BaseObject.ObjectType.TerrainSection_Semiboss : strPath = "Map/TerrainSection_Semiboss"; break;				
 					
 			case BaseObject.ObjectType.BlockStart     : strPath = "Map/Block_start"; break;
-			case BaseObject.ObjectType.BlockNormal_1    : strPath = "Map/Block_normal1"; break;
-			case BaseObject.ObjectType.BlockNormal_2    : strPath = "Map/Block_normal2"; break;
-			case BaseObject.ObjectType.BlockNormal_3    : strPath = "Map/Block_normal3"; break;
-			case BaseObject.ObjectType.BlockNormal_4    : strPath = "Map/Block_normal4"; break;
-			case BaseObject.ObjectType.BlockNormal_5    : strPath = "Map/Block_normal5"; break;					
-			case BaseObject.ObjectType.BlockFragile_1   : strPath = "Map/Block_fragile1"; break;
-			case BaseObject.ObjectType.BlockFragile_2   : strPath = "Map/Block_fragile2"; break;
-			case BaseObject.ObjectType.BlockFragile_3   : strPath = "Map/Block_fragile3"; break;
+			case BaseObject.ObjectType.BlockNormal1    : strPath = "Map/Block_normal1"; break;
+			case BaseObject.ObjectType.BlockNormal2    : strPath = "Map/Block_normal2"; break;
+			case BaseObject.ObjectType.BlockNormal3    : strPath = "Map/Block_normal3"; break;
+			case BaseObject.ObjectType.BlockNormal4    : strPath = "Map/Block_normal4"; break;
+			case BaseObject.ObjectType.BlockNormal5    : strPath = "Map/Block_normal5"; break;					
+			case BaseObject.ObjectType.BlockFragile1   : strPath = "Map/Block_fragile1"; break;
+			case BaseObject.ObjectType.BlockFragile2   : strPath = "Map/Block_fragile2"; break;
+			case BaseObject.ObjectType.BlockFragile3   : strPath = "Map/Block_fragile3"; break;
 			
-			case BaseObject.ObjectType.BlockHorizontal_1	: strPath = "Map/Block_horizontal1"; break;
-			case BaseObject.ObjectType.BlockHorizontal_2	: strPath = "Map/Block_horizontal2"; break;
+			case BaseObject.ObjectType.BlockHorizontal1	: strPath = "Map/Block_horizontal1"; break;
+			case BaseObject.ObjectType.BlockHorizontal2	: strPath = "Map/Block_horizontal2"; break;
 			
-			case BaseObject.ObjectType.BlockVertical_1      : strPath = "Map/Block_vertical1";      break;
-			case BaseObject.ObjectType.BlockVertical_2      : strPath = "Map/Block_vertical2";      break;
+			case BaseObject.ObjectType.BlockVertical1      : strPath = "Map/Block_vertical1";      break;
+			case BaseObject.ObjectType.BlockVertical2      : strPath = "Map/Block_vertical2";      break;
 			
-			case BaseObject.ObjectType.Semiboss_Warning		: strPath = "Map/Semiboss_warning"; break;
-			case BaseObject.ObjectType.LineScore		: strPath = "Map/LineScore"; break;
-			case BaseObject.ObjectType.LineScoreRecord	: strPath = "Map/LineRecord"; break;
+			case BaseObject.ObjectType.Warning		: strPath = "Map/Semiboss_warning"; break;
+			case BaseObject.ObjectType.CritLine		: strPath = "Map/LineScore"; break;
+			case BaseObject.ObjectType.RecordLine	: strPath = "Map/LineRecord"; break;
 			case BaseObject.ObjectType.FloatingScore	: strPath = "Map/FloatingScore"; break;
 			
-            case BaseObject.ObjectType.GemSmall : strPath = "Item/Item_gold_small"; break;
+            case BaseObject.ObjectType.Gold : strPath = "Item/Item_gold_small"; break;
 				
 			case BaseObject.ObjectType.Boost	: strPath = "Item/Item_boost"; break;
-			case BaseObject.ObjectType.Life		: strPath = "Item/Item_life";	break;
+			case BaseObject.ObjectType.PotionSmall		: strPath = "Item/Item_life";	break;
 			case BaseObject.ObjectType.EmptyJump : strPath = "Item/Item_empty_jump"; break;
-			case BaseObject.ObjectType.Rainbow_Red : strPath = "Item/Item_rainbow_red"; break;
-			case BaseObject.ObjectType.Rainbow_Orange : strPath = "Item/Item_rainbow_orange"; break;
-			case BaseObject.ObjectType.Rainbow_Yellow : strPath = "Item/Item_rainbow_yellow"; break;
-			case BaseObject.ObjectType.Rainbow_Green  : strPath = "Item/Item_rainbow_green"; break;
-			case BaseObject.ObjectType.Rainbow_Blue   : strPath = "Item/Item_rainbow_blue"; break;
-			case BaseObject.ObjectType.Rainbow_Purple : strPath = "Item/Item_rainbow_purple"; break;
+			case BaseObject.ObjectType.RainbowRed : strPath = "Item/Item_rainbow_red"; break;
+			case BaseObject.ObjectType.RainbowOrange : strPath = "Item/Item_rainbow_orange"; break;
+			case BaseObject.ObjectType.RainbowYellow : strPath = "Item/Item_rainbow_yellow"; break;
+			case BaseObject.ObjectType.RainbowGreen  : strPath = "Item/Item_rainbow_green"; break;
+			case BaseObject.ObjectType.RainbowBlue   : strPath = "Item/Item_rainbow_blue"; break;
+			case BaseObject.ObjectType.RainbowPurple : strPath = "Item/Item_rainbow_purple"; break;
 				
 			case BaseObject.ObjectType.Bubble_J		: strPath = "Item/Item_Bubble_J"; break;
 			case BaseObject.ObjectType.Bubble_E		: strPath = "Item/Item_Bubble_E"; break;
@@ -167,24 +167,24 @@ public class GameDataManager : ScriptableObject
 			case BaseObject.ObjectType.Bubble_LR	: strPath = "Item/Item_Bubble_LR"; break;
 			case BaseObject.ObjectType.Bubble_Y		: strPath = "Item/Item_Bubble_Y"; break;
 				
-			case BaseObject.ObjectType.Bubble_PetCrab		: strPath = "Item/Item_Bubble_Pet1"; break;
-			case BaseObject.ObjectType.Bubble_PetTurtle		: strPath = "Item/Item_Bubble_Pet2"; break;
-			case BaseObject.ObjectType.Bubble_PetSeal		: strPath = "Item/Item_Bubble_Pet3"; break;
-			case BaseObject.ObjectType.Bubble_PetRabbit		: strPath = "Item/Item_Bubble_Pet4"; break;
-			case BaseObject.ObjectType.Bubble_PetSnail   	: strPath = "Item/Item_Bubble_Pet5"; break;
-			case BaseObject.ObjectType.Bubble_PetCapybara	: strPath = "Item/Item_Bubble_Pet6"; break;
-			case BaseObject.ObjectType.Bubble_PetKoala		: strPath = "Item/Item_Bubble_Pet7"; break;
-			case BaseObject.ObjectType.Bubble_PetSquirrel	: strPath = "Item/Item_Bubble_Pet8"; break;
-			case BaseObject.ObjectType.Bubble_PetOtter		: strPath = "Item/Item_Bubble_Pet9"; break;
-			case BaseObject.ObjectType.Bubble_PetGiraffe	: strPath = "Item/Item_Bubble_Pet10"; break;
+			case BaseObject.ObjectType.Bubble_Pet1		: strPath = "Item/Item_Bubble_Pet1"; break;
+			case BaseObject.ObjectType.Bubble_Pet2		: strPath = "Item/Item_Bubble_Pet2"; break;
+			case BaseObject.ObjectType.Bubble_Pet3		: strPath = "Item/Item_Bubble_Pet3"; break;
+			case BaseObject.ObjectType.Bubble_Pet4		: strPath = "Item/Item_Bubble_Pet4"; break;
+			case BaseObject.ObjectType.Bubble_Pet5   	: strPath = "Item/Item_Bubble_Pet5"; break;
+			case BaseObject.ObjectType.Bubble_Pet6	: strPath = "Item/Item_Bubble_Pet6"; break;
+			case BaseObject.ObjectType.Bubble_Pet7		: strPath = "Item/Item_Bubble_Pet7"; break;
+			case BaseObject.ObjectType.Bubble_Pet8	: strPath = "Item/Item_Bubble_Pet8"; break;
+			case BaseObject.ObjectType.Bubble_Pet9		: strPath = "Item/Item_Bubble_Pet9"; break;
+			case BaseObject.ObjectType.Bubble_Pet10	: strPath = "Item/Item_Bubble_Pet10"; break;
 				
 			case BaseObject.ObjectType.Flower   : strPath = "Item/Item_flower"; break;
 			case BaseObject.ObjectType.Ninja    : strPath = "Item/Item_potion_ninja"; break;
-			case BaseObject.ObjectType.Shield   : strPath = "Item/Item_shield"; break;
+			case BaseObject.ObjectType.Overwhelming   : strPath = "Item/Item_shield"; break;
 			case BaseObject.ObjectType.Jetpack  : strPath = "Item/Item_jetpack"; break;					
 			case BaseObject.ObjectType.Giant    : strPath = "Item/Item_giant"; break;
 			case BaseObject.ObjectType.Magnet   : strPath = "Item/Item_magnet"; break;
-			case BaseObject.ObjectType.Shuriken : strPath = "Item/Item_shuriken"; break;
+			case BaseObject.ObjectType.WeaponShuriken : strPath = "Item/Item_shuriken"; break;
 				
 			case BaseObject.ObjectType.EnemyGhost :         strPath = "Enemy/ghost/Enemy_ghost";    break;
 			case BaseObject.ObjectType.EnemySpike :         strPath = "Enemy/spike/Enemy_spike";    break;
@@ -202,17 +202,17 @@ public class GameDataManager : ScriptableObject
 				
 			case BaseObject.ObjectType.UICombo		: strPath = "Bg/Combo"; break;
             case BaseObject.ObjectType.UIPerfect	: strPath = "Bg/Perfect"; break;
-			case BaseObject.ObjectType.UIRewardGold	: strPath = "Bg/RewardGold"; break;
+			case BaseObject.ObjectType.UIReward	: strPath = "Bg/RewardGold"; break;
 			case BaseObject.ObjectType.UIGold		: strPath = "Bg/UIGold"; break;
 				
-			case BaseObject.ObjectType.LobbyItemJetpack		: strPath = "Item/Lobby/Item_jetpack_lobby"; break;
-			case BaseObject.ObjectType.LobbyItemLife		: strPath = "Item/Lobby/Item_life_lobby"; break;
-			case BaseObject.ObjectType.LobbyItemMagnet		: strPath = "Item/Lobby/Item_magnet_lobby"; break;
-			case BaseObject.ObjectType.LobbyItemOverwhelming	: strPath = "Item/Lobby/Item_overwhelming_lobby"; break;
-			case BaseObject.ObjectType.LobbyItemNinja		: strPath = "Item/Lobby/Item_ninja_lobby"; break;				
+			case BaseObject.ObjectType.JetPackLobby		: strPath = "Item/Lobby/Item_jetpack_lobby"; break;
+			case BaseObject.ObjectType.LifeLobby		: strPath = "Item/Lobby/Item_life_lobby"; break;
+			case BaseObject.ObjectType.MagnetLobby		: strPath = "Item/Lobby/Item_magnet_lobby"; break;
+			case BaseObject.ObjectType.OverwhelmingLobby	: strPath = "Item/Lobby/Item_overwhelming_lobby"; break;
+			case BaseObject.ObjectType.NinjaLobby		: strPath = "Item/Lobby/Item_ninja_lobby"; break;				
 				
-			case BaseObject.ObjectType.Cloud1_1				: strPath = "Map/Cloud1_1"; break;
-			case BaseObject.ObjectType.Cloud1_2				: strPath = "Map/Cloud1_2"; break;						
+			case BaseObject.ObjectType.BgCloud1_1				: strPath = "Map/Cloud1_1"; break;
+			case BaseObject.ObjectType.BgCloud1_2				: strPath = "Map/Cloud1_2"; break;						
 			}
 			
 			// The as cast yields null when the asset is not a GameObject, and the pool builders
@@ -263,7 +263,7 @@ public class GameDataManager : ScriptableObject
 		int[]  arrEnemyCachingCnt = { 33, 33 };
 		int[]  arrPetCachingCnt = { 17, 17, 17, 17, 17, 17, 17, 17, 17, 17 }; // total 170
 		
-		// UI entries follow enum order from UICombo through LobbyItemNinja; the zero entries warm
+		// UI entries follow enum order from UICombo through NinjaLobby; the zero entries warm
 		// nothing.
 		int[]  arrUiCachingCnt = { 9, 9, 9, 0, 0, 0, 0, 0, 0 };
 		
@@ -292,7 +292,7 @@ public class GameDataManager : ScriptableObject
 		}
 		// @ FOR_MAP_BLOCKS
 		s = (int)BaseObject.ObjectType.BlockStart;
-		e = (int)BaseObject.ObjectType.BlockVertical_2 + 1;
+		e = (int)BaseObject.ObjectType.BlockVertical2 + 1;
 		
 		for( i = s, k = 0; i < e; i++, k++ )
 		{
@@ -311,7 +311,7 @@ public class GameDataManager : ScriptableObject
 		}
 		// @ FOR_ITEM_CACHING
 		s = (int)BaseObject.ObjectType.Gem;
-		e = (int)BaseObject.ObjectType.Shuriken + 1;
+		e = (int)BaseObject.ObjectType.WeaponShuriken + 1;
 		
 		for( i = s, k = 0; i < e; i++, k++ )
 		{
@@ -371,7 +371,7 @@ public class GameDataManager : ScriptableObject
 		
 		// @ FOR_UI_OBJECT		
 		s = (int)BaseObject.ObjectType.UICombo;
-		e = (int)BaseObject.ObjectType.LobbyItemNinja + 1;
+		e = (int)BaseObject.ObjectType.NinjaLobby + 1;
 		
 		for( i = s, k = 0; i < e; i++, k++ )
 		{
@@ -426,8 +426,8 @@ public class GameDataManager : ScriptableObject
 	private void CreateTerrainPool()
 	{
 		_tmpPos.Set( 0f, 0f, 0f );
-		// The range is half-open: TerrainSection_CNT itself gets no pool.
-		for( int i = (int)BaseObject.ObjectType.TerrainSection_Normal; i < (int)BaseObject.ObjectType.TerrainSection_CNT; i++ )
+		// The range is half-open: CountTerrain itself gets no pool.
+		for( int i = (int)BaseObject.ObjectType.TerrainSection_Normal; i < (int)BaseObject.ObjectType.CountTerrain; i++ )
 		{			
 			GameObject prefab = GetGameObject((BaseObject.ObjectType)i);
 			
@@ -455,7 +455,7 @@ public class GameDataManager : ScriptableObject
 	
 	private void CreateBlockPool()
 	{		
-		for( int i = (int)BaseObject.ObjectType.BlockStart; i < (int)BaseObject.ObjectType.BlockCNT; i++ )
+		for( int i = (int)BaseObject.ObjectType.BlockStart; i < (int)BaseObject.ObjectType.CountBlock; i++ )
 		{			
 			
 			GameObject prefab = GetGameObject( (BaseObject.ObjectType)i );
@@ -484,7 +484,7 @@ public class GameDataManager : ScriptableObject
 
 	private void CreateItemPool()
 	{		
-		for( int i = (int)BaseObject.ObjectType.Gem; i < (int)BaseObject.ObjectType.ItemCNT; i++ )
+		for( int i = (int)BaseObject.ObjectType.Gem; i < (int)BaseObject.ObjectType.CountItem; i++ )
 		{			
 			GameObject prefab = GetGameObject( (BaseObject.ObjectType)i );
 			
@@ -512,7 +512,7 @@ public class GameDataManager : ScriptableObject
 	private void CreateEnemyPool()
 	{
 		_tmpPos.Set( 0f, 0f, 0f );
-		for( int i = (int)BaseObject.ObjectType.EnemyGhost; i < (int)BaseObject.ObjectType.EnemyCNT; i++ )
+		for( int i = (int)BaseObject.ObjectType.EnemyGhost; i < (int)BaseObject.ObjectType.CountEnemy; i++ )
 		{			
 			GameObject prefab = GetGameObject((BaseObject.ObjectType)i);
 			
@@ -540,7 +540,7 @@ public class GameDataManager : ScriptableObject
 	private void CreatePetPool()
 	{
 		_tmpPos.Set( 0f, 0f, 0f );
-		for( int i = (int)BaseObject.ObjectType.Pet1; i < (int)BaseObject.ObjectType.PetCNT; i++ )
+		for( int i = (int)BaseObject.ObjectType.Pet1; i < (int)BaseObject.ObjectType.CountPet; i++ )
 		{			
 			GameObject prefab = GetGameObject((BaseObject.ObjectType)i);
 			
@@ -568,7 +568,7 @@ public class GameDataManager : ScriptableObject
 	private void CreateUIObjectPool()
 	{
 		_tmpPos.Set( 0f, 0f, 0f );
-		for( int i = (int)BaseObject.ObjectType.UICombo; i < (int)BaseObject.ObjectType.UICNT; i++ )
+		for( int i = (int)BaseObject.ObjectType.UICombo; i < (int)BaseObject.ObjectType.CountUI; i++ )
 		{			
 			GameObject prefab = GetGameObject((BaseObject.ObjectType)i);
 			
@@ -626,7 +626,7 @@ public class GameDataManager : ScriptableObject
 	{
 		BaseObject bo = null;
 		
-		if( type >= BaseObject.ObjectType.TerrainSection_Normal && type < BaseObject.ObjectType.TerrainSection_CNT  )
+		if( type >= BaseObject.ObjectType.TerrainSection_Normal && type < BaseObject.ObjectType.CountTerrain  )
 		{
 			CircularObjectPool<MapTerrain> subPool;
 			if( _poolBases.TryGetValue( type, out subPool) )
@@ -634,7 +634,7 @@ public class GameDataManager : ScriptableObject
 				bo = subPool.GrabFront();
 			}
 		}
-		else if( type >= BaseObject.ObjectType.BlockStart && type < BaseObject.ObjectType.BlockCNT )
+		else if( type >= BaseObject.ObjectType.BlockStart && type < BaseObject.ObjectType.CountBlock )
 		{
 			CircularObjectPool<MapBlock> subPool;
 			if( _poolBlocks.TryGetValue( type, out subPool) )
@@ -642,7 +642,7 @@ public class GameDataManager : ScriptableObject
 				bo = subPool.GrabFront();
 			}
 		}
-		else if( type >= BaseObject.ObjectType.Gem && type < BaseObject.ObjectType.ItemCNT )
+		else if( type >= BaseObject.ObjectType.Gem && type < BaseObject.ObjectType.CountItem )
 		{
 			CircularObjectPool<MapItem> subPool;		
 			
@@ -651,7 +651,7 @@ public class GameDataManager : ScriptableObject
 				bo = subPool.GrabFront();
 			}
 		}
-		else if( type >= BaseObject.ObjectType.EnemyGhost && type < BaseObject.ObjectType.EnemyCNT )
+		else if( type >= BaseObject.ObjectType.EnemyGhost && type < BaseObject.ObjectType.CountEnemy )
 		{
 			CircularObjectPool<MapEnemy> subPool;
 			if( _poolEnemies.TryGetValue( type, out subPool) )
@@ -659,7 +659,7 @@ public class GameDataManager : ScriptableObject
 				bo = subPool.GrabFront();
 			}
 		}
-		else if( type >= BaseObject.ObjectType.Pet1 && type < BaseObject.ObjectType.PetCNT )
+		else if( type >= BaseObject.ObjectType.Pet1 && type < BaseObject.ObjectType.CountPet )
 		{
 			CircularObjectPool<Pet> subPool;
 			if( _poolPets.TryGetValue( type, out subPool) )
@@ -667,7 +667,7 @@ public class GameDataManager : ScriptableObject
 				bo = subPool.GrabFront();
 			}
 		}
-		else if( type >= BaseObject.ObjectType.UICombo && type < BaseObject.ObjectType.UICNT )
+		else if( type >= BaseObject.ObjectType.UICombo && type < BaseObject.ObjectType.CountUI )
 		{
 			CircularObjectPool<UIObject> subPool;
 			if( _poolUis.TryGetValue( type, out subPool) )
@@ -1187,31 +1187,31 @@ public class GameDataManager : ScriptableObject
 		{
 			switch( sections.type )
 			{
-			case SectionType.Gold: 
+			case SectionType.S_Gold: 
 			
 				// Every gold section is filed under Normal, and the list stores its index into
 				// _arrGoldSection. Three gold sections give Normal = 0, 1, 2.
-				if( _assocGoldDifficulty.ContainsKey( SectionDifficultyType.Normal ) == false )
-					_assocGoldDifficulty.Add( SectionDifficultyType.Normal, new List<int>() );
+				if( _assocGoldDifficulty.ContainsKey( SectionDifficultyType.S_Gold_Normal ) == false )
+					_assocGoldDifficulty.Add( SectionDifficultyType.S_Gold_Normal, new List<int>() );
 				
-				if( _assocGoldDifficulty.TryGetValue( SectionDifficultyType.Normal, out assocTemp ) )
+				if( _assocGoldDifficulty.TryGetValue( SectionDifficultyType.S_Gold_Normal, out assocTemp ) )
 				{
 					assocTemp.Add( _arrGoldSection.Count );
 				}				
 				_arrGoldSection.Add( sections ); 
 				break;
-			case SectionType.Rainbow: _arrRainbowSection.Add( sections ); break;
+			case SectionType.S_Rainbow: _arrRainbowSection.Add( sections ); break;
 			}
 		}
 		
 		foreach( MsgSectionDifficulty msgDifficulty in _gameData.sectionDifficulty )
 		{
-			// Only Easy and Hard entries are kept. Their stored numbers index _arrGoldDifficulty,
+			// Only Hard and Hell entries are kept. Their stored numbers index _arrGoldDifficulty,
 			// not _arrGoldSection.
 			switch( msgDifficulty.type )
 			{
-			case SectionDifficultyType.Easy: 
-			case SectionDifficultyType.Hard:
+			case SectionDifficultyType.S_Gold_Hard: 
+			case SectionDifficultyType.S_Gold_Hell:
 			
 				if( _assocGoldDifficulty.ContainsKey( msgDifficulty.type ) == false )
 					_assocGoldDifficulty.Add( msgDifficulty.type, new List<int>() );

@@ -850,12 +850,12 @@ public class Jellyking : MonoBehaviour
 
 	public bool OnGainBubble(MapItem mi)
     {
-        if (mi != null && mi.Type >= BaseObject.ObjectType.Bubble_Red && mi.Type <= BaseObject.ObjectType.Bubble_Blue)
+        if (mi != null && mi.Type >= BaseObject.ObjectType.Bubble_J && mi.Type <= BaseObject.ObjectType.Bubble_Y)
         {
-            int bubbleStat = STAT_BOOST_FIRE;
-            int offsetIndex = (int)mi.Type - (int)BaseObject.ObjectType.Bubble_Red;
+            int bubbleStat = (int)UserDataManager.UserStat.BubbleJ;
+            int offsetIndex = (int)mi.Type - (int)BaseObject.ObjectType.Bubble_J;
 
-            // Bubble colours map to consecutive stat bits starting at STAT_BOOST_FIRE. Bubble_Red
+            // Bubble colours map to consecutive stat bits starting at UserStat.BubbleJ. Bubble_J
             // keeps the base bit, and each later bubble type shifts it one bit further left. This
             // relies on the bubble enum values being contiguous and on the shifted bits matching
             // UserDataManager.UserStat values.
@@ -1533,7 +1533,7 @@ public class Jellyking : MonoBehaviour
             if (_jellyking.transform.position.y >= RectClient.Center().y)
             {
                 // 제니 사망 처리
-                if (!UserDataManager.instance.IsStatOn(UserDataManager.UserStat.JellykingDie))
+                if (!UserDataManager.instance.IsStatOn(UserDataManager.UserStat.JellykingDead))
                 {
                     UserDataManager.instance.AddStat(UserDataManager.UserStat.JellykingDead);
 
@@ -2745,7 +2745,7 @@ public class Jellyking : MonoBehaviour
                     diff = _propMap.BottomLine - posOut.y;
 
                     _si.moveVal = diff;
-                    if (!UserDataManager.instance.IsStatOn(UserDataManager.UserStat.JellykingDie))
+                    if (!UserDataManager.instance.IsStatOn(UserDataManager.UserStat.JellykingDead))
                     {
                         // While the character is alive, falling below the bottom line scrolls the
                         // map 1.5 times the overshoot. After death it scrolls by the overshoot
@@ -2882,7 +2882,7 @@ public class Jellyking : MonoBehaviour
             {
                 bool hitResult = true;
 
-                if (xObj.Type >= BaseObject.ObjectType.Bubble_Red && xObj.Type <= BaseObject.ObjectType.Bubble_Blue)
+                if (xObj.Type >= BaseObject.ObjectType.Bubble_J && xObj.Type <= BaseObject.ObjectType.Bubble_Y)
                 {
                     // no  check yet
                 }

@@ -536,7 +536,7 @@ public class LobbyScene : BaseScene
     {
         _ui.OnLobbySceneUIActionCommand = (act) =>
         {
-            if (act == LobbySceneUI.Action.ClickStart)
+            if (act == LobbySceneUI.Action.LoadGame)
             {
                 AddStat(LobbyStatus.LoadingNow);
                 ClearUngainedGoldImmediately();

@@ -555,7 +555,7 @@ public class LobbySceneUI : MonoBehaviour
 		}
 		
 		if( GameDataManager.GetSetting( "chat_force_display_system_message" ) != null ) {
-			GameObject chatCtrlObj = GameObject.Find( "TopBar/DlgChatControl" );
+			GameObject chatCtrlObj = GameObject.Find( "TopBar/ChatControl" );
 			if( chatCtrlObj != null ) {
 				chatCtrlObj.GetComponent<ChatMiniBar>().SystemMessageDuration = GameDataManager.GetSetting( "chat_force_display_system_message" ).v_float;
 			}

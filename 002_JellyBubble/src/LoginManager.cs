@@ -451,7 +451,7 @@ public class LoginManager : MonoBehaviourSingleton<LoginManager>
                 {
                     // Cancel leaves did_check_cloud_data unset, so the choice is offered again on
                     // the next run.
-                    if (selectType != DialogSelectData.SelectType.SelectCancel)
+                    if (selectType != DialogSelectData.SelectType.Cancel)
                     {
                         if (selectType == DialogSelectData.SelectType.SelectCloud && cloudData != null)
                         {

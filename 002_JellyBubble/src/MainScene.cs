@@ -341,7 +341,7 @@ public class MainScene : BaseScene
 			{
 				OnForwardJellyking((ScrollInfo)refData);
 			}
-			else if (refData.act == Jellyking.Action.BackwardJellyking)
+			else if (refData.act == Jellyking.Action.ScrollMap)
 			{
 				OnScrollMap((ScrollInfo)refData);
 			}
@@ -400,7 +400,7 @@ public class MainScene : BaseScene
 	{
 		_map.OnMapManagerActionCommand = (act, arg1, arg2) =>
 		{
-			if (act == MapManager.Action.Warning)
+			if (act == MapManager.Action.ChangeWarning)
 			{
 				OnMapWarning((int)arg1);
 			}
@@ -1152,7 +1152,7 @@ public class MainScene : BaseScene
 	protected void OnGainBonusItem(MapItem mi)
 	{
 		if (mi != null && mi.Parent != null
-			&& mi.Parent.GetType() == typeof(MapTerrain) && mi.Parent.IsObjectStatOn(BaseObject.ObjectStat.HasItem)
+			&& mi.Parent.GetType() == typeof(MapTerrain) && mi.Parent.IsObjectStatOn((BaseObject.ObjectStat)MapTerrain.TerrainStat.SetCountableItem)
 			)
 		{
 			MapTerrain mt = (MapTerrain)mi.Parent;

@@ -419,10 +419,10 @@ public class MainSceneUI : MonoBehaviour
             {
                 if(_bubbles[i] != null)
                 {
-                    // Bubble stats are consecutive bit flags starting at BUBBLE_J, so slot i tests
-                    // the flag BUBBLE_J shifted left by i. The order of BubbleIdx must therefore
+                    // Bubble stats are consecutive bit flags starting at BubbleJ, so slot i tests
+                    // the flag BubbleJ shifted left by i. The order of BubbleIdx must therefore
                     // match the order of those flags.
-                    int UserStatIdx = (int)Consts.USERSTAT.BUBBLE_J << i;
+                    int UserStatIdx = (int)UserDataManager.UserStat.BubbleJ << i;
                     if(UserDataManager.instance.IsStatOn((UserDataManager.UserStat)UserStatIdx) && _bubbles[i].activeSelf == false)
                     {
                         _bubbles[i].SetActive(true);
@@ -537,7 +537,7 @@ public class MainSceneUI : MonoBehaviour
         {
             mi.OnGain(_posHpDeck.transform.localPosition);
         }
-        else if(mi.Type >= BaseObject.ObjectType.BubbleBlue && mi.Type <= BaseObject.ObjectType.BubbleYellow )
+        else if(mi.Type >= BaseObject.ObjectType.Bubble_J && mi.Type <= BaseObject.ObjectType.Bubble_Y )
         {
             mi.OnGain(_posBubbleDeck.transform.localPosition);
         }

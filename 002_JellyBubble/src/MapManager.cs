@@ -323,9 +323,9 @@ public class MapManager : MonoBehaviour
     public void OnHitGround(BaseObject bo)
     {
         MapBlock block = bo as MapBlock;
-        // Only blocks from BlockCannon through BlockMiniChestEx are removed when they land. This
+        // Only blocks from BlockFragile1 through BlockFragile3 are removed when they land. This
         // relies on the enum ordering.
-        if (block != null && block.Object.activeSelf && (block.Type >= BaseObject.ObjectType.BlockCannon && block.Type <= BaseObject.ObjectType.BlockMiniChestEx))
+        if (block != null && block.Object.activeSelf && (block.Type >= BaseObject.ObjectType.BlockFragile1 && block.Type <= BaseObject.ObjectType.BlockFragile3))
         {
             block.RemoveBlock(true);
         }
@@ -585,8 +585,8 @@ public class MapManager : MonoBehaviour
         if (bo.Type == BaseObject.ObjectType.Gold
           || bo.Type == BaseObject.ObjectType.PotionSmall
           || bo.Type == BaseObject.ObjectType.Boost
-          || (bo.Type >= BaseObject.ObjectType.SpriteSulfuricAcid && bo.Type <= BaseObject.ObjectType.SpriteGoldenStone)
-          || (bo.Type >= BaseObject.ObjectType.GemItem_Ruby_White && bo.Type <= BaseObject.ObjectType.GemItem_Opal_WhiteFive)
+          || (bo.Type >= BaseObject.ObjectType.Bubble_J && bo.Type <= BaseObject.ObjectType.Bubble_Y)
+          || (bo.Type >= BaseObject.ObjectType.Bubble_Pet1 && bo.Type <= BaseObject.ObjectType.Bubble_Pet10)
             )
         {
             return true;
@@ -1230,7 +1230,7 @@ public class MapManager : MonoBehaviour
     /// </summary>
     bool IsMapBlock(BaseObject bo)
     {
-        if (bo.Type >= BaseObject.ObjectType.BlockCannon && bo.Type <= BaseObject.ObjectType.BlockBaloon)
+        if (bo.Type >= BaseObject.ObjectType.BlockStart && bo.Type <= BaseObject.ObjectType.BlockVertical2)
         {
             return true;
         }
@@ -1416,7 +1416,7 @@ public class MapManager : MonoBehaviour
                 mapItem.StartAI();
                 mapItem.OnItemAIActionCommand = (act, i) =>
                 {
-                    if (act == MapItem.Action.EvalNext)
+                    if (act == MapItem.Action.EvaluateNextPosition)
                     {
                         EvaluateItemNextPosition(i);
                     }
@@ -1467,7 +1467,7 @@ public class MapManager : MonoBehaviour
 
                 mapItem.OnItemAIActionCommand = (act, i) =>
                 {
-                    if (act == MapItem.Action.EvalNext)
+                    if (act == MapItem.Action.EvaluateNextPosition)
                     {
                         EvaluateItemNextPosition(i);
                     }
@@ -1810,8 +1810,8 @@ public class MapManager : MonoBehaviour
                     MapItem sem = semibossSect.Children[itemCnt] as MapItem;
                     Bounds bboxItem = Util.GetObjectBound(sem.Object);
                     if (sem.Object != null
-                       && sem.Type >= BaseObject.ObjectType.NumericCalculationPlus
-                       && sem.Type <= BaseObject.ObjectType.NumericCalculationMultiplication
+                       && sem.Type >= BaseObject.ObjectType.RainbowRed
+                       && sem.Type <= BaseObject.ObjectType.RainbowPurple
                        && sem.NumLine == _idxCurrWarning
                      )
                     {
@@ -1893,8 +1893,8 @@ public class MapManager : MonoBehaviour
         int ii, itemCnt = 0;
         for (ii = 0; ii < terrain.Children.size; ii++)
         {
-            if (terrain.Children[ii].Type >= BaseObject.ObjectType.NumericCalculationPlus
-               && terrain.Children[ii].Type <= BaseObject.ObjectType.NumericCalculationMultiplication)
+            if (terrain.Children[ii].Type >= BaseObject.ObjectType.RainbowRed
+               && terrain.Children[ii].Type <= BaseObject.ObjectType.RainbowPurple)
             {
                 itemCnt++;
             }

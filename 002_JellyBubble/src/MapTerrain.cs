@@ -447,7 +447,7 @@ public sealed class MapTerrain : BaseObject
         float rateDifficulty = 0f, ctrlRand = 0f;
         Protocol.MsgStage msgStage = GameDataManager.instance.GetStageByIndex((int)idxStage);
         List<Protocol.MsgSectionDifficulty> goldSectionDifficulty = GameDataManager.instance.GetGoldSectionDifficulty();
-        Protocol.SectionDifficultyType typeDifficulty = Protocol.SectionDifficultyType.Normal;
+        Protocol.SectionDifficultyType typeDifficulty = Protocol.SectionDifficultyType.S_Gold_Normal;
 
         ctrlRand = UnityEngine.Random.Range(0f, 1f);
         // Weighted pick over Normal/Hard/Hell rates; if they sum below 1 the result stays Normal.
@@ -461,8 +461,8 @@ public sealed class MapTerrain : BaseObject
           if (ctrlRand < rateDifficulty) {
             switch (i) {
               case 0: break;
-              case 1:   typeDifficulty = Protocol.SectionDifficultyType.Hard; break;
-              case 2:   typeDifficulty = Protocol.SectionDifficultyType.Hell; break;
+              case 1:   typeDifficulty = Protocol.SectionDifficultyType.S_Gold_Hard; break;
+              case 2:   typeDifficulty = Protocol.SectionDifficultyType.S_Gold_Hell; break;
             }
             break;
           } else {
@@ -478,7 +478,7 @@ public sealed class MapTerrain : BaseObject
           z = idxGoldSections[k];
         }
 
-        if (typeDifficulty == Protocol.SectionDifficultyType.Normal) {
+        if (typeDifficulty == Protocol.SectionDifficultyType.S_Gold_Normal) {
           if (z < goldSections.Count) {
             smgSectionLine = goldSections[z].section;
           }
@@ -1123,7 +1123,7 @@ public sealed class MapTerrain : BaseObject
       for (i = 0; i < 5; i++) {
         // User stats for bubbles start at bit 8, one per bubble; only bubbles whose stat is off
         // can appear, and None comes back when all five are set.
-        UserDataManager.UserStat userStat = (UserDataManager.UserStat)(256 << i);
+        UserDataManager.UserStat userStat = (UserDataManager.UserStat)((int)UserDataManager.UserStat.BubbleJ << i);
         if (!UserDataManager.instance.IsStatOn(userStat)) {
           _idxAvailableBubbles[idx++] = i;
         }

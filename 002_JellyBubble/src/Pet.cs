@@ -135,7 +135,7 @@ public class Pet : BaseObject
         {
             // Pets whose target type falls in the pet range attach to petRepo if one is given.
             // Otherwise the pet attaches to the target's transform.
-            if (((int)_petBase.Type) >= ((int)JellyBubble.ObjectType.PetCreatureHeal) && ((int)_petBase.Type) <= ((int)JellyBubble.ObjectType.PetCarsvell) && petRepo != null)
+            if (((int)_petBase.Type) >= ((int)BaseObject.ObjectType.Pet1) && ((int)_petBase.Type) <= ((int)BaseObject.ObjectType.Pet10) && petRepo != null)
                 Object.transform.parent = petRepo;
             else
                 Object.transform.parent = _petBase.Object.transform;

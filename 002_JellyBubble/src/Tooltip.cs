@@ -77,7 +77,7 @@ public class Tooltip : UnityEngine.MonoBehaviour
         // _mainCam는 죽어도 바뀌지 않으므로 NULL체크 안해도 되지만, 살려놓는다. 
         if (_mainCam != null && _uiCam != null && _targetTransform != null && _posTooltip != null)
         {
-            transform.localPosition = JellyBubble.Util.GetAppropriatePosition(_mainCam, _uiCam, gameObject, _posTooltip);
+            transform.localPosition = JellyBubble.Util.GetAppropriatePosition(_mainCam, _uiCam, gameObject, _posTooltip, transform.parent.gameObject);
         }
     }
 

@@ -229,7 +229,7 @@ namespace JellyBubble
 			// Pull-Type
 			if (ChatDlgHandler != null)
 			{
-				ChatDlgHandler(bEnable ? ChatDialog.ChatDlgMassageHandlerType.Enable : ChatDialog.ChatDlgMassageHandlerType.Disable);
+				ChatDlgHandler(bEnable ? ChatDialog.ChatDlgMassageHandlerType.EnableChat : ChatDialog.ChatDlgMassageHandlerType.DisableChat);
 				return true;
 			}
 			return false;
@@ -240,7 +240,7 @@ namespace JellyBubble
 			// Pull-Type
 			if (MiniChatHandler != null)
 			{
-				MiniChatHandler(bEnable ? ChatMiniBar.MiniChatMassageHandlerType.Enable : ChatMiniBar.MiniChatMassageHandlerType.Disable);
+				MiniChatHandler(bEnable ? ChatMiniBar.MiniChatMassageHandlerType.SetJoin : ChatMiniBar.MiniChatMassageHandlerType.DisableOpenChat);
 				return true;
 			}
 			return false;
