@@ -2,10 +2,9 @@ using System;
 
 /// <summary>
 /// Implements every ITypeUtility interface explicitly, so a pool reaches the right DuplicateFrom
-/// only through a cast to ITypeUtility of its element type. uint and ulong give instead the byte
-/// form EncData and RoamValue keep.
+/// only through a cast to ITypeUtility of its element type.
 /// </summary>
-public class TypeUtility : ITypeUtility<MapTerrain>, ITypeUtility<MapBlock>, ITypeUtility<MapItem>, ITypeUtility<MapEnemy>, ITypeUtility<Pet>, ITypeUtility<UIObject>, ITypeUtility<JellyBubble.GameSound>, ITypeUtility<uint>, ITypeUtility<ulong>
+public partial class TypeUtility : ITypeUtility<MapTerrain>, ITypeUtility<MapBlock>, ITypeUtility<MapItem>, ITypeUtility<MapEnemy>, ITypeUtility<Pet>, ITypeUtility<UIObject>, ITypeUtility<JellyBubble.GameSound>
 {
 	public TypeUtility() {}
 	
@@ -118,36 +117,6 @@ public class TypeUtility : ITypeUtility<MapTerrain>, ITypeUtility<MapBlock>, ITy
 		newGs.GameAudio.pitch=soundSource.pitch;
 		
 		return newGs;
-	}
-	
-	int ITypeUtility<uint>.SizeOf(byte[] buffer)
-	{
-		return sizeof(uint);
-	}
-	
-	byte[] ITypeUtility<uint>.FromValue(uint value)
-	{
-		return BitConverter.GetBytes(value);
-	}
-	
-	uint ITypeUtility<uint>.ToValue(byte[] buffer)
-	{
-		return BitConverter.ToUInt32(buffer, 0);
-	}
-	
-	int ITypeUtility<ulong>.SizeOf(byte[] buffer)
-	{
-		return sizeof(ulong);
-	}
-	
-	byte[] ITypeUtility<ulong>.FromValue(ulong value)
-	{
-		return BitConverter.GetBytes(value);
-	}
-	
-	ulong ITypeUtility<ulong>.ToValue(byte[] buffer)
-	{
-		return BitConverter.ToUInt64(buffer, 0);
 	}
 }
 
