@@ -4,7 +4,7 @@ using System;
 /// Implements every ITypeUtility interface explicitly, so a pool reaches the right DuplicateFrom
 /// only through a cast to ITypeUtility of its element type.
 /// </summary>
-public class TypeUtility : ITypeUtility<MapTerrain>, ITypeUtility<MapBlock>, ITypeUtility<MapItem>, ITypeUtility<MapEnemy>, ITypeUtility<Pet>, ITypeUtility<UIObject>, ITypeUtility<JellyBubble.GameSound>
+public partial class TypeUtility : ITypeUtility<MapTerrain>, ITypeUtility<MapBlock>, ITypeUtility<MapItem>, ITypeUtility<MapEnemy>, ITypeUtility<Pet>, ITypeUtility<UIObject>, ITypeUtility<JellyBubble.GameSound>
 {
 	public TypeUtility() {}
 	
