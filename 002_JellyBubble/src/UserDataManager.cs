@@ -33,7 +33,7 @@ public class UserDataManager : ScriptableObject
 	}
 
 	/// <summary>
-	/// Bit flags. The five bubbles are the bits 0x100 << i (J, E, L, L, Y), as MapTerrain,
+	/// Bit flags. The five bubbles are the bits BubbleJ << i (J, E, L, L, Y), as MapTerrain,
 	/// MainSceneUI and Jellyking compute them. OnJetpack is the union of the three jetpack phases,
 	/// so IsStatOn(OnJetpack) is true in any phase and RemoveStat(OnJetpack) clears them all.
 	/// </summary>
@@ -48,6 +48,7 @@ public class UserDataManager : ScriptableObject
 		GameOver				= 1 << 5,
 		StageChanging			= 1 << 6,
 		RecallInit				= 1 << 7,
+		BubbleJ					= 1 << 8,
 		BubbleAll				= 0x1F00,
 		OnFever					= 1 << 13,
 		OnJetpackAccel			= 1 << 14,
@@ -67,7 +68,6 @@ public class UserDataManager : ScriptableObject
 		Transparency			= 1 << 27,
 		JellykingDead			= 1 << 28,
 		JellykingDisappear		= 1 << 29,
-		JellykingDie			= 1 << 30,
 	}
 	/// <summary>
 	/// The flags that outlive a run: Reset clears every other one.
