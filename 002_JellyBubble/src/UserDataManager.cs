@@ -75,7 +75,7 @@ public class UserDataManager : ScriptableObject
 	private const UserStat KEEP_ON_RESET = UserStat.Loaded | UserStat.NeedToSaveServer | UserStat.GotLocalPushRewardItem;
 
 	/// <summary>
-	/// The name of the saved game, on the device (a PlayerPrefs key) and in the cloud.
+	/// The name of the saved game, on the device (a file in persistentDataPath) and in the cloud.
 	/// </summary>
 	private const string SAVE_NAME = "userinfo";
 	private const string DEFAULT_KEY = "userinfo.default.key";
@@ -148,6 +148,11 @@ public class UserDataManager : ScriptableObject
 
 	}
 
+	private static string SavePath
+	{
+		get { return Path.Combine( Application.persistentDataPath, SAVE_NAME ); }
+	}
+
 	/// <summary>
 	/// Loads the user saved on the device, or starts a new one when there is none or it can't be
 	/// read, and resets the run.
@@ -155,12 +160,11 @@ public class UserDataManager : ScriptableObject
 	public void Init()
 	{
 		MsgUser saved = null;
-		string strSaved = PlayerPrefs.GetString( SAVE_NAME, string.Empty );
-		if( !string.IsNullOrEmpty( strSaved ) )
+		if( File.Exists( SavePath ) )
 		{
 			try
 			{
-				byte[] data = Decrypt( Convert.FromBase64String( strSaved ) );
+				byte[] data = Decrypt( File.ReadAllBytes( SavePath ) );
 				saved = (MsgUser)new Serializer().Deserialize( new MemoryStream( data ), null, typeof(MsgUser) );
 			}
 			catch( Exception e )
@@ -217,8 +221,8 @@ public class UserDataManager : ScriptableObject
 		new Serializer().Serialize( ms, user );
 		byte[] data = Encrypt( ms.ToArray(), DEFAULT_KEY );
 
-		PlayerPrefs.SetString( SAVE_NAME, Convert.ToBase64String( data ) );
-		PlayerPrefs.Save();
+		Directory.CreateDirectory( Application.persistentDataPath );
+		File.WriteAllBytes( SavePath, data );
 
 		if( SaveToServer && IsStatOn( UserStat.NeedToSaveServer ) && GooglePlayDataManager.instance != null )
 		{

@@ -51,6 +51,12 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 
+		// The folder a device keeps the game's files in.
+		public static string persistentDataPath
+		{
+			get { return Runtime.DataPath; }
+		}
+
 		// The scene changes at the end of the frame.
 		public static void LoadLevel(string name)
 		{
