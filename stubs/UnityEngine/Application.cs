@@ -51,10 +51,10 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 
-		// The folder a device keeps the game's files in.
+		// The folder of what the app keeps on the device: Runtime.DataPath.
 		public static string persistentDataPath
 		{
-			get { return Runtime.DataPath; }
+			get { return System.IO.Path.GetFullPath(Runtime.DataPath); }
 		}
 
 		// The scene changes at the end of the frame.
