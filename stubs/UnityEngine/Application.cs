@@ -51,6 +51,12 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 
+		// The folder of what the app keeps on the device: Runtime.DataPath.
+		public static string persistentDataPath
+		{
+			get { return System.IO.Path.GetFullPath(Runtime.DataPath); }
+		}
+
 		// The scene changes at the end of the frame.
 		public static void LoadLevel(string name)
 		{

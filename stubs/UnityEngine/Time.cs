@@ -97,6 +97,11 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Stand-in Phone"; } }
+		// One id per device, that is per data folder.
+		public static string deviceUniqueIdentifier
+		{
+			get { return System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Application.persistentDataPath))).ToLowerInvariant(); }
+		}
 		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
 		public static string processorType { get { return "ARMv7"; } }
 		public static int processorCount { get { return 4; } }

@@ -12,7 +12,6 @@ namespace SSUnityGameLib
     public static class SSUnityGameWebLog
     {
         private const string LogUrl = "http://weblog.local/log";
-        private const string DeviceIdKey = "ssunitygame_device_id";
 
         /// <summary>
         /// args are key/value pairs: Log("share_sns", "platform", "Twitter", "gold", "100"). A key
@@ -44,19 +43,9 @@ namespace SSUnityGameLib
             new WWW(sb.ToString());
         }
 
-        /// <summary>
-        /// Made once per install and kept in PlayerPrefs.
-        /// </summary>
         public static string GetDeviceID()
         {
-            string id = PlayerPrefs.GetString(DeviceIdKey, string.Empty);
-            if (string.IsNullOrEmpty(id))
-            {
-                id = Guid.NewGuid().ToString("N");
-                PlayerPrefs.SetString(DeviceIdKey, id);
-                PlayerPrefs.Save();
-            }
-            return id;
+            return SystemInfo.deviceUniqueIdentifier;
         }
     }
 }
