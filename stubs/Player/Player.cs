@@ -48,6 +48,9 @@ public static class Player
 		Runtime.Reset();
 
 		Servers.TimeServer.Register();
+		Servers.PatchServer.Register(Path.Combine(AppContext.BaseDirectory, "CommonData"));
+		Servers.WebLogServer.Register();
+		Devices.PushDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
