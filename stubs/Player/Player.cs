@@ -49,6 +49,7 @@ public static class Player
 		Runtime.Reset();
 
 		Servers.TimeServer.Register();
+		Servers.RankingServer.Register();
 		Servers.PatchServer.Register(Path.Combine(AppContext.BaseDirectory, "CommonData"));
 		Servers.WebLogServer.Register();
 		Devices.PushDevice.Register();
