@@ -49,7 +49,18 @@ namespace UnityEngine
 			get { return SystemLanguage.English; }
 		}
 
-		public static int targetFrameRate { get; set; } = -1;
+		// The player's frames follow it: a frame lasts 1/targetFrameRate seconds of game time (30 a
+		// second when none is set, as on a phone).
+		static int frameRate = -1;
+		public static int targetFrameRate
+		{
+			get { return frameRate; }
+			set
+			{
+				frameRate = value;
+				Runtime.FrameLength = value > 0 ? 1f / value : 1f / 30f;
+			}
+		}
 
 		// The folder of what the app keeps on the device: Runtime.DataPath.
 		public static string persistentDataPath

@@ -147,6 +147,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			var found = GetComponentsInChildren<T>(false);
+			if (found.Length == 0 && placeholder)
+				return GetComponent<T>();
 			return found.Length > 0 ? found[0] : default(T);
 		}
 
