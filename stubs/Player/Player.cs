@@ -49,6 +49,8 @@ public static class Player
 		Runtime.Reset();
 
 		Servers.TimeServer.Register();
+		Servers.RankingServer.Register();
+		Devices.BillingDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
