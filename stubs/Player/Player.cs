@@ -51,6 +51,9 @@ public static class Player
 		Servers.TimeServer.Register();
 		Servers.RankingServer.Register();
 		Devices.BillingDevice.Register();
+		Servers.PatchServer.Register(Path.Combine(AppContext.BaseDirectory, "CommonData"));
+		Servers.WebLogServer.Register();
+		Devices.PushDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();

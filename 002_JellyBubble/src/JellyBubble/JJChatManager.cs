@@ -228,7 +228,7 @@ namespace JellyBubble
 			// Pull-Type
 			if (ChatDlgHandler != null)
 			{
-				ChatDlgHandler(bEnable ? ChatDialog.ChatDlgMassageHandlerType.Enable : ChatDialog.ChatDlgMassageHandlerType.Disable);
+				ChatDlgHandler(bEnable ? ChatDialog.ChatDlgMassageHandlerType.EnableChat : ChatDialog.ChatDlgMassageHandlerType.DisableChat);
 				return true;
 			}
 			return false;
@@ -239,7 +239,7 @@ namespace JellyBubble
 			// Pull-Type
 			if (MiniChatHandler != null)
 			{
-				MiniChatHandler(bEnable ? ChatMiniBar.MiniChatMassageHandlerType.Enable : ChatMiniBar.MiniChatMassageHandlerType.Disable);
+				MiniChatHandler(bEnable ? ChatMiniBar.MiniChatMassageHandlerType.SetJoin : ChatMiniBar.MiniChatMassageHandlerType.DisableOpenChat);
 				return true;
 			}
 			return false;
