@@ -30,6 +30,15 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public byte[] bytes { get; internal set; }
+
+		public TextAsset()
+		{
+		}
+
+		public TextAsset(byte[] bytes)
+		{
+			this.bytes = bytes;
+		}
 	}
 
 	public class Material : Object
