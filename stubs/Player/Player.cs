@@ -11,6 +11,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using UnityEngine;
 
@@ -47,6 +48,7 @@ public static class Player
 		foreach (var name in new[] { "Assembly-CSharp", "Toolkits", "SDKs" })
 			Assembly.Load(name);
 		Runtime.Reset();
+		StartStaticsAfresh(Assembly.Load("Assembly-CSharp"));
 
 		Servers.TimeServer.Register();
 		Servers.RankingServer.Register();
@@ -68,6 +70,35 @@ public static class Player
 				if (go == null)
 					go = new GameObject(held[0]);
 				go.AddComponent(type);
+			}
+		}
+	}
+
+	// A start is a new process: the game's static fields get their first values again (a test may
+	// boot more than once in one process). Each is cleared, then the type's static initializer is
+	// run again; reflection will not run one twice, so a small emitted method calls it.
+	static void StartStaticsAfresh(Assembly game)
+	{
+		const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		foreach (var type in game.GetTypes())
+		{
+			if (type.ContainsGenericParameters)
+				continue;
+			bool mutable = false;
+			foreach (var field in type.GetFields(statics))
+			{
+				if (field.IsLiteral || field.IsInitOnly)
+					continue;
+				field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				mutable = true;
+			}
+			if (mutable && type.TypeInitializer != null)
+			{
+				var rerun = new DynamicMethod("StartAfresh", null, Type.EmptyTypes, type.Module, true);
+				var il = rerun.GetILGenerator();
+				il.Emit(OpCodes.Call, type.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				((Action)rerun.CreateDelegate(typeof(Action)))();
 			}
 		}
 	}

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Start-up from the player: IntroScene -> patch -> data files checked and loaded -> sign-in ->
+// LobbyScene.
+public class StartupTests
+{
+	static string NewDevice()
+	{
+		return Path.Combine(Path.GetTempPath(), "jellybubble-test-" + Guid.NewGuid().ToString("N"));
+	}
+
+	[Fact]
+	public void StartFillsTheProgressBarAndReachesTheLobbyAgainOnASecondStart()
+	{
+		string device = NewDevice();
+		Player.Boot(device);
+		var bar = GameObject.Find("UI Root/Progress/Bar").GetComponent<UISprite>();
+		Assert.True(Player.WaitUntil(() => bar.fillAmount >= 1f, 10));
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 10));
+		Assert.True(File.Exists(Path.Combine(device, "patch", "gamedata.pb")));
+
+		Player.Boot(device);
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 10));
+	}
+
+	[Fact]
+	public void ADataFileWhoseMd5DiffersFromTheListStopsTheStart()
+	{
+		Player.Boot(NewDevice());
+		var serve = WWW.Servers[Servers.PatchServer.Host];
+		WWW.Servers[Servers.PatchServer.Host] = url =>
+		{
+			byte[] body = serve(url);
+			if (url.EndsWith("/string.en.pb"))
+				body[body.Length - 1] ^= 0xff;
+			return body;
+		};
+
+		Assert.False(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 10));
+		Assert.Contains("The data file is corrupted.", Player.Exec("dump UI Root/Dialog Root"));
+	}
+}
