@@ -40,15 +40,6 @@ namespace UnityEngine
 		}
 
 		public byte[] bytes { get; internal set; }
-
-		public TextAsset()
-		{
-		}
-
-		public TextAsset(byte[] bytes)
-		{
-			this.bytes = bytes;
-		}
 	}
 
 	public class Material : Object
