@@ -120,6 +120,10 @@ public class DialogChatItem : MonoBehaviour
                     showText = NGUIText.StripSymbols(joinChatItem.Msg);
                     textColor = MonoBehaviourSingleton<JJChatManager>.Instance.GetColorByGrade(99);
                     break;
+                case ChatItem.ChatItemType.NoticeChatItem:
+                    showText = NGUIText.StripSymbols(_chatItem.Msg);
+                    textColor = MonoBehaviourSingleton<JJChatManager>.Instance.GetColorByGrade(99);
+                    break;
             }
 
             _chatTxt.color = textColor.ToColor;

@@ -50,6 +50,7 @@ public static class Player
 
 		Servers.TimeServer.Register();
 		Servers.RankingServer.Register();
+		Servers.ChatServer.Register();
 		Devices.BillingDevice.Register();
 		Servers.PatchServer.Register(Path.Combine(AppContext.BaseDirectory, "CommonData"));
 		Servers.WebLogServer.Register();

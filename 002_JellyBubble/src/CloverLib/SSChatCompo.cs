@@ -9,8 +9,8 @@ namespace Clover
     /// 채팅 소켓 컴포넌트: one socket.io connection to the chat server, on its own object that
     /// lives across scenes. What the socket receives waits in a queue and is handed to the
     /// listeners (On) in Update, on the main thread; while suspended (the app paused) it keeps
-    /// waiting there. Raises "open", "close" and "error" of the connection itself, and whatever
-    /// events the server sends.
+    /// waiting there. A change of the connection is the last event handed in its frame. Raises
+    /// "open", "close" and "error" of the connection itself, and whatever events the server sends.
     /// </summary>
     public class SSChatCompo
     {
@@ -78,6 +78,11 @@ namespace Clover
                     foreach (Action<SocketIOEvent> handler in list.ToArray())
                         handler(e);
                 }
+
+                // 연결 상태가 바뀌면 이번 프레임은 여기까지: the game acts on the change before
+                // what came after it.
+                if (e.name == "open" || e.name == "close" || e.name == "error")
+                    break;
             }
         }
 

@@ -75,6 +75,9 @@ namespace JellyBubble
 
 		private void Awake()
 		{
+			// Made here, not in Start: the lobby asks to Connect as soon as it has the instance.
+			_ssChatComp = new Clover.SSChatCompo();
+			_ssChatComp.Init();
 			_chatList = new List<ChatItem>();
 			_slangList = new SlangInfo();
 			_posSlangs = new List<Pair<int, int>>();
@@ -101,9 +104,6 @@ namespace JellyBubble
 
 		private void Start()
 		{
-			_ssChatComp = new Clover.SSChatCompo();
-			_ssChatComp.Init();
-
 			_msgQueueLock = new object();
 			_msgQueue = new Queue<JSONObject>();
 			_rand = new System.Random();
