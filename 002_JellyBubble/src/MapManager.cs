@@ -405,6 +405,8 @@ public class MapManager : MonoBehaviour
     public void StartPopBubble()
     {
         AddStat(MapStatus.RunBubblePop);
+        StartCoroutine("LotteryBubble");
+        StartCoroutine("LotteryPet");
 	}
 
 	public void EvaluateItemNextPosition(MapItem item)

@@ -111,14 +111,15 @@ namespace UnityEngine
 
 		public float length { get; }
 
-		// A state's full name ("Base Layer.x") or its short one.
+		// A state's full name ("Base Layer.x") or its short one. With no controller (missing art is
+		// blank) every state is a blank clip of length 0, so the state looked for is the one reached.
 		public bool IsName(string name)
 		{
-			return state != null && (name == state || name == "Base Layer." + state);
+			return state == null || name == state || name == "Base Layer." + state;
 		}
 	}
 
-	// No animation controllers are here: the current state has no name until one is set.
+	// No animation controllers are here: the current state is a blank one (see IsName).
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
