@@ -978,7 +978,7 @@ public class LobbyScene : BaseScene
 
 	IEnumerator SwitchQuizMain(SwitchSceneFunc procPre, SwitchSceneFunc procPost)
 	{
-		_fadeObj = Resources.Load("UI/black") as Texture2D;
+		_fadeObj = Resources.Load<Texture2D>("UI/black");
 		_fadeClr = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 		_fadeRect = new Rect(0, 0, Screen.width, Screen.height);
 

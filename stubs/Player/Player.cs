@@ -57,6 +57,7 @@ public static class Player
 		Servers.PatchServer.Register(Path.Combine(AppContext.BaseDirectory, "CommonData"));
 		Servers.WebLogServer.Register();
 		Devices.PushDevice.Register();
+		Devices.WebViewDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
