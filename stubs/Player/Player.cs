@@ -1,5 +1,5 @@
-// The host's part: does what the Unity player does. It registers the server and device stand-ins,
-// loads IntroScene with the objects that the code uses but never makes (each as a scene would hold
+// The host's part: does what the Unity player does. It registers the server and device stand-ins
+// (the billing store's catalogue holding the game's cash items), loads IntroScene with the objects that the code uses but never makes (each as a scene would hold
 // it, as soon as its class is in the build), then runs frames of fixed game time and obeys
 // commands, one a line, from a script file or stdin:
 //   wait SECONDS | tilt X | key NAME | dump [PATH] | scene | quit
@@ -55,6 +55,7 @@ public static class Player
 		Servers.ChatServer.Register();
 		Devices.BillingDevice.Register();
 		Servers.PatchServer.Register(Path.Combine(AppContext.BaseDirectory, "CommonData"));
+		FillStore(Path.Combine(AppContext.BaseDirectory, "CommonData"));
 		Servers.WebLogServer.Register();
 		Devices.PushDevice.Register();
 
@@ -72,6 +73,18 @@ public static class Player
 					go = new GameObject(held[0]);
 				go.AddComponent(type);
 			}
+		}
+	}
+
+	// The store's console holds the game's products: its cash items, at their Play Store ids and
+	// prices, as the game's makers registered them there.
+	static void FillStore(string commonData)
+	{
+		using (var file = File.OpenRead(Path.Combine(commonData, "gamedata.pb")))
+		{
+			var data = (Protocol.MsgGameData)new Protocol.Serializer().Deserialize(file, null, typeof(Protocol.MsgGameData));
+			foreach (var item in data.cashItem)
+				Devices.BillingDevice.AddProduct(item.playStoreId, item.quantity + " Diamonds", item.playStorePrice);
 		}
 	}
 
