@@ -13,13 +13,12 @@ public class LobbyTests
 		return Path.Combine(Path.GetTempPath(), "jellybubble-lobby-" + Guid.NewGuid().ToString("N"));
 	}
 
-	static LobbyUI ToLobby(string device)
+	static void ToLobby(string device)
 	{
 		Player.Boot(device);
 		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
 		var hud = GameObject.Find("UI Root").GetComponent<LobbyUI>();
 		Assert.True(Player.WaitUntil(() => hud.IsActiveLobby(), 5));
-		return hud;
 	}
 
 	// The patch server serves the game's data files as edited.
