@@ -1,7 +1,7 @@
 // Stands in for the Unity engine's GameObject: components, activation, Find by name or path, and
 // SendMessage. Scenes are not written here, so a path that Find asks for and no object holds is
 // made then as a blank placeholder object, and a component asked of a placeholder with
-// GetComponent is added to it then.
+// GetComponent is added to it then (not a script of another scene: Runtime.OfOtherScene).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -139,7 +139,7 @@ namespace UnityEngine
 			foreach (var c in components)
 				if (type.IsInstanceOfType(c))
 					return c;
-			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !Runtime.OfOtherScene(type))
 				return AddComponent(type);
 			return null;
 		}

@@ -32,6 +32,7 @@ namespace UnityEngine
 		internal static readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		internal static string pendingLevel;
+		static readonly HashSet<string> levels = new HashSet<string>();
 
 		internal class Invocation
 		{
@@ -108,6 +109,7 @@ namespace UnityEngine
 			invokes.Clear();
 			destroys.Clear();
 			pendingLevel = null;
+			levels.Clear();
 			HasQuit = false;
 			FrameCount = 0;
 			Time.Reset();
@@ -296,6 +298,16 @@ namespace UnityEngine
 		// Application.LoadLevel at the end of the frame: what is not kept (DontDestroyOnLoad,
 		// HideFlags.DontSave) is destroyed, then the
 		// scene is made as a root object with the component of the scene's name.
+		// A script named after a scene loaded before ("LobbySceneUI") belongs to that scene's
+		// objects: a placeholder of another scene does not take it.
+		internal static bool OfOtherScene(Type type)
+		{
+			foreach (var level in levels)
+				if (level != Application.loadedLevelName && type.Name.StartsWith(level))
+					return true;
+			return false;
+		}
+
 		static void LoadPendingLevel()
 		{
 			var name = pendingLevel;
@@ -304,6 +316,7 @@ namespace UnityEngine
 				if (go.transform.parent == null && !go.keepOnLoad && (go.hideFlags & HideFlags.DontSave) != HideFlags.DontSave)
 					DestroyNow(go);
 			Application.loadedLevelName = name;
+			levels.Add(name);
 			var scene = new GameObject(name);
 			var type = FindType(name);
 			if (type != null && typeof(Component).IsAssignableFrom(type))
