@@ -837,6 +837,7 @@ public class MapManager : MonoBehaviour
                 SetNextBounsSection();
                 SetNextSemiBossSection();
             }
+            CheckWarnings();
         }
     }
 
@@ -1640,6 +1641,8 @@ public class MapManager : MonoBehaviour
             int incKey = _incTerrain++;
             InsertNewTerrain(_semiboss, incKey, altitude);
             CheckAndInsertCritLine(_semiboss);
+            // CheckWarnings walks this section's rows from its first one.
+            _idxCurrWarning = ((MapItem)_semiboss.Children[0]).NumLine;
             _incRun = 0;
             // The stage ends only after the player passes above the whole semiboss section.
             // UpdateRunningLine then moves on to the next stage.
@@ -1742,7 +1745,11 @@ public class MapManager : MonoBehaviour
             while (posPrev.y < terrain.BBox.Top())
             {
                 row = (int)((cntRows - cntItems % cntRows - 1) / _divider);
-                terrain.OnGenerateSemibossRow(cntItems, row, cntRows, cntCols, screenCols, type, col, invertSide);
+                int first = terrain.Children.size;
+                _warnings.Add(terrain.OnGenerateSemibossRow(cntItems, row, cntRows, cntCols, screenCols, type, col, invertSide));
+                // A row's items carry its index in _warnings, the mask of its warning columns.
+                for (int c = first; c < terrain.Children.size; c++)
+                    ((MapItem)terrain.Children[c]).NumLine = _warnings.size - 1;
 
                 cntItems++;
                 posPrev.y += col;

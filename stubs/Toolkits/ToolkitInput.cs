@@ -10,7 +10,8 @@
 //                          On_TouchUp.
 //   Swipe(x1, y1, x2, y2)  a finger drawn from one point to the other in a few moves:
 //                          On_TouchDown, On_SwipeStart, On_Swipe per move, On_SwipeEnd, On_TouchUp.
-//   Describe(go)           what a person sees on the object: a label's text, a sprite's name.
+//   Describe(go)           what a person sees on the object: a label's text, a sprite's name and
+//                          how much of it is filled when not all (HP bars).
 // Components are looked up without adding any (GetComponent would add one to a placeholder).
 using System.Text;
 using UnityEngine;
@@ -83,6 +84,8 @@ public static class ToolkitInput
 		var sprite = Own<UISprite>(go);
 		if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
 			sb.Append(" sprite=" + sprite.spriteName);
+		if (sprite != null && sprite.enabled && sprite.fillAmount < 1f)
+			sb.Append(" fill=" + Mathf.Max(sprite.fillAmount, 0f).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 		return sb.ToString();
 	}
 

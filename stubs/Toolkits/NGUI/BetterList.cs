@@ -32,8 +32,11 @@ public class BetterList<T>
 		items.Clear();
 	}
 
+	// By index up to the size of the moment: a list that grows while a coroutine walks it (the
+	// pets following) is walked on.
 	public IEnumerator<T> GetEnumerator()
 	{
-		return items.GetEnumerator();
+		for (int i = 0; i < items.Count; i++)
+			yield return items[i];
 	}
 }
