@@ -1414,6 +1414,8 @@ public class MapManager : MonoBehaviour
                 _tmpPos[0].Set(-obj.BBox.Center());
                 _tmpPos[1].Set(mapItem.Position.Vec + _tmpPos[0].Vec);
                 mapItem.SetPosition(_tmpPos[1]);
+                // The hit test reads the section's spatial sets: they are made again with the new item.
+                obj.Regenerate();
 
                 EvaluateItemNextPosition(mapItem);
                 mapItem.StartAI();
@@ -1466,6 +1468,7 @@ public class MapManager : MonoBehaviour
                 _tmpPos[0].Set(-mbObj.BBox.Center());
                 _tmpPos[1].Set(mapItem.Position.Vec + _tmpPos[0].Vec);
                 mapItem.SetPosition(_tmpPos[1]);
+                mbObj.Regenerate();
                 EvaluateItemNextPosition(mapItem);
 
                 mapItem.OnItemAIActionCommand = (act, i) =>
