@@ -93,10 +93,19 @@ public class RunTests
 		return bo;
 	}
 
-	// A platform under the jellyking's start, so that it keeps jumping in place.
-	static MapBlock Floor(BaseObject.ObjectType type = BaseObject.ObjectType.BlockNormal1)
+	// The sections made so far emptied: the jellyking meets only what a test puts there.
+	static void EmptyMap()
 	{
-		return Place<MapBlock>(type, new Vector3(0f, -4.5f, 0f));
+		foreach (MapTerrain terrain in Map.AssocFloor2Terrain.Values)
+			foreach (BaseObject child in terrain.Children)
+				child.RemoveObject();
+	}
+
+	// A platform under the jellyking's start, so that it keeps jumping in place.
+	static void Floor()
+	{
+		EmptyMap();
+		Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, -4.5f, 0f));
 	}
 
 	static float Hp(int slot)
@@ -107,7 +116,7 @@ public class RunTests
 	[Fact]
 	public void PlayStartsTheRunAfterTheTutorialAndTheLettersWithTheLobbysStartItem()
 	{
-		Play(StartItem(BaseObject.ObjectType.NinjaLobby, 30f));
+		Play(StartItem(BaseObject.ObjectType.OverwhelmingLobby, 30f));
 		Assert.True(Player.WaitUntil(() => Player.Exec("dump UI Root/DialogTutorial").Contains("Left"), 3));
 		Player.Exec("touch 0.5 0.5");
 		Assert.Contains("Right", Player.Exec("dump UI Root/DialogTutorial"));
@@ -120,7 +129,7 @@ public class RunTests
 		float startY = hero.transform.position.y;
 		Assert.True(Player.WaitUntil(() => hero.IsPlaying(), 5));
 		Assert.Null(Player.FindActive("GameStart"));
-		Assert.True(UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnNinja));
+		Assert.True(UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnOverwhelming));
 		Assert.Null(UserDataManager.instance.StartItem);
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y > startY + 3f, 1));
 		Assert.True(SoundManager.instance.BGM1.time > 0f);
@@ -170,5 +179,134 @@ public class RunTests
 		Assert.True(Player.WaitUntil(() => Math.Abs(camera.position.y) < 10f, 3));
 		Assert.Contains("sprite=bg_2", Player.Exec("dump Root/Background"));
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.Score > 11000, 5));
+	}
+
+	[Fact]
+	public void ANinjaStartThrowsAShurikenAtATouchUntilItsTimeIsUp()
+	{
+		Jellyking hero = Run(StartItem(BaseObject.ObjectType.NinjaLobby, 0f));
+		float start = Time.time;
+		Floor();
+		Assert.True(UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnNinja));
+		Assert.Contains("Touch!", Player.Exec("dump UI Root/Tooltip"));
+		Player.Exec("touch 0.5 0.9");
+		Assert.NotNull(Player.FindActive("Item_shuriken(Clone)"));
+
+		// Seven seconds from the start, the last two fading.
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.IsStatOn(UserDataManager.UserStat.NinjaFadeout), 6));
+		Assert.InRange(Time.time - start, 4.9f, 5.1f);
+		Assert.True(Player.WaitUntil(() => !UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnNinja), 3));
+		Assert.InRange(Time.time - start, 6.9f, 7.1f);
+		Assert.DoesNotContain("Touch!", Player.Exec("dump UI Root/Tooltip"));
+	}
+
+	[Fact]
+	public void AGhostHurtsThenTheJellykingIsImmuneAWhileAShieldKnocksGhostsOffAPotionHealsGoldCounts()
+	{
+		Jellyking hero = Run();
+		Floor();
+		Place<MapEnemy>(BaseObject.ObjectType.EnemyGhost, hero.transform.position).AttackDamage = 1f;
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.HP == 2f, 1));
+		Assert.Equal(0f, Hp(3));
+		Assert.Equal(1f, Hp(2));
+		Assert.True(UserDataManager.instance.IsStatOn(UserDataManager.UserStat.ImmuneDamage));
+		Place<MapEnemy>(BaseObject.ObjectType.EnemyGhost, hero.transform.position).AttackDamage = 1f;
+		Player.Exec("wait 0.5");
+		Assert.Equal(2f, UserDataManager.instance.HP);
+		Assert.True(Player.WaitUntil(() => !UserDataManager.instance.IsStatOn(UserDataManager.UserStat.ImmuneDamage), 1.5f));
+
+		Place<MapItem>(BaseObject.ObjectType.Overwhelming, hero.transform.position);
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnOverwhelming), 1));
+		MapEnemy ghost = Place<MapEnemy>(BaseObject.ObjectType.EnemyGhost, hero.transform.position);
+		ghost.AttackDamage = 1f;
+		Assert.True(Player.WaitUntil(() => ghost.IsObjectStatOn(BaseObject.ObjectStat.Removed), 1));
+		Assert.Equal(2f, UserDataManager.instance.HP);
+
+		// Both send the jellyking up a long jump: last.
+		Place<MapItem>(BaseObject.ObjectType.PotionSmall, hero.transform.position).SetReward(1f);
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.HP == 3f, 1));
+		ulong gold = UserDataManager.instance.Gold;
+		Place<MapItem>(BaseObject.ObjectType.Gold, hero.transform.position).SetReward(7u);
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.Gold == gold + 7, 1));
+		Assert.Contains(string.Format("label=\"{0:#,###}\"", gold + 7), Player.Exec("dump TopBar/Jellyking/Gold/Txt"));
+		Assert.True(Player.WaitUntil(() => Hp(3) == 1f, 1));
+	}
+
+	[Fact]
+	public void PlatformsHoldTheJellykingOnlyFromAboveAndAFragileOneFallsAndComesBack()
+	{
+		Jellyking hero = Run();
+		Floor();
+		// Going up it passes through the platform; coming down it lands there and jumps on.
+		MapBlock block = Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, -2f, 0f));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.y > -0.5f, 1));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.y < -0.5f, 2));
+		float lowest = float.MaxValue;
+		Player.WaitUntil(() => {
+			lowest = Math.Min(lowest, hero.transform.position.y);
+			return false;
+		}, 2);
+		Assert.InRange(lowest, -1.5f, -0.8f);
+
+		block.RemoveBlock(false);
+		MapBlock fragile = Place<MapBlock>(BaseObject.ObjectType.BlockFragile1, new Vector3(0f, -2f, 0f));
+		Assert.True(Player.WaitUntil(() => !fragile.Object.activeSelf, 3));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.y < -3f, 2));
+		Assert.True(Player.WaitUntil(() => fragile.Object.activeSelf, 11));
+	}
+
+	[Fact]
+	public void PauseStopsTheRunItsDialogResumesItOrGoesBackToTheLobby()
+	{
+		Jellyking hero = Run();
+		Player.Exec("click TopBar/BtnPause");
+		Assert.Contains("Paused", Player.Exec("dump Dialog Root"));
+		Vector3 at = hero.transform.position;
+		Player.Exec("wait 1");
+		Assert.Equal(at, hero.transform.position);
+		Player.Exec("click Dialog_confirm(Clone)/BtnOK");
+		Player.Exec("wait 0.1");
+		Assert.NotEqual(at, hero.transform.position);
+
+		Player.Exec("key Escape");
+		Player.Exec("wait 0.5");
+		Player.Exec("click Dialog_confirm(Clone)/BtnCancel");
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 2));
+	}
+
+	[Fact]
+	public void AFallEndsTheRunSavesTheRecordAndOpensTheResultDialog()
+	{
+		Jellyking hero = Run();
+		EmptyMap();
+		Assert.True(Player.WaitUntil(() => Player.FindActive("Dialog Root/Dialog_result(Clone)") != null, 5));
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.IsStatOn(UserDataManager.UserStat.GameOver), 3));
+		Assert.False(hero.IsPlaying());
+		Assert.Contains("fill=0", Player.Exec("dump HPBar/HP1"));
+		uint score = UserDataManager.instance.Score;
+		Assert.True(score >= 500);
+		Assert.Equal(score, UserDataManager.instance.MaxScore);
+		// Saved: the user read back from the device has the run's score.
+		UserDataManager.instance.Init();
+		Assert.Equal(score, UserDataManager.instance.user.score);
+	}
+
+	[Fact]
+	public void AUserWhoMutedTheSoundHearsNeitherMusicNorEffects()
+	{
+		Player.Boot(NewDevice());
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.user != null, 15));
+		UserDataManager.instance.user.is_muteBgm = true;
+		UserDataManager.instance.user.is_muteSound = true;
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
+		var lobbyHero = Hero;
+		Assert.True(Player.WaitUntil(() => lobbyHero.IsPlaying(), 5));
+		UserDataManager.instance.StartItem = StartItem(BaseObject.ObjectType.JetPackLobby, 20f);
+		Player.Exec("click BottomBar/Lobby/BtnPlay");
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "MainScene", 5));
+		Player.Exec("wait 0.1");
+		Player.Exec("touch 0.5 0.5");
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnJetpack), 5));
+		Assert.DoesNotContain(Runtime.Objects, go => go.GetComponent<AudioSource>() != null && go.GetComponent<AudioSource>().time > 0f);
 	}
 }

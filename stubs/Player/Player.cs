@@ -250,7 +250,7 @@ public static class Player
 	static string Describe(GameObject go)
 	{
 		var sb = new StringBuilder(ToolkitInput.Describe(go));
-		foreach (var sr in go.GetComponentsInChildren<SpriteRenderer>())
+		foreach (var sr in go.transform.GetComponentsInChildren<SpriteRenderer>(true))
 			if (sr.gameObject == go && sr.sprite != null)
 				sb.Append(" sprite=" + sr.sprite.name);
 		return sb.ToString();

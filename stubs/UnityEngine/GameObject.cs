@@ -152,9 +152,13 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : default(T);
 		}
 
+		// A placeholder that holds none gets one, as GetComponentInChildren does.
 		public T[] GetComponentsInChildren<T>()
 		{
-			return GetComponentsInChildren<T>(false);
+			var found = GetComponentsInChildren<T>(false);
+			if (found.Length == 0 && placeholder && GetComponent(typeof(T)) is T added)
+				return new[] { added };
+			return found;
 		}
 
 		internal T[] GetComponentsInChildren<T>(bool includeInactive)
