@@ -123,7 +123,7 @@ public class UserDataManager : ScriptableObject
 	public int GainedOverwhelmingCount = 0;
 	public int GainedPetCount = 0;
 	public int ShownTutorialCount = 0;
-	public string UpdatedRankTime = string.Empty;
+	public string UpdatedRankTime = null;	// null until a rank is first set: the month check reads it as long ago
 
 	// avatars: costume uid -> index in GameDataManager.Costumes
 	public uint SelectedAvatar = 0;
@@ -293,7 +293,6 @@ public class UserDataManager : ScriptableObject
 		newUser.private_key = string.Empty;
 		newUser.public_key = string.Empty;
 		newUser.playing_date = string.Empty;
-		newUser.update_rank_date = string.Empty;
 		return newUser;
 	}
 

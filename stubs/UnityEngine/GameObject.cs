@@ -1,7 +1,8 @@
 // Stands in for the Unity engine's GameObject: components, activation, Find by name or path, and
 // SendMessage. Scenes are not written here, so a path that Find asks for and no object holds is
-// made then as a blank placeholder object, and a component asked of a placeholder with
-// GetComponent is added to it then.
+// made then as a blank placeholder object (under the prefab instance when its script asks in
+// Awake: the instance's own part), and a component asked of a placeholder with GetComponent is
+// added to it then.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -20,6 +21,7 @@ namespace UnityEngine
 		internal bool activeSelf_ = true;
 		internal bool inScene;
 		internal bool placeholder;
+		internal bool instance;
 		internal bool keepOnLoad;
 		readonly Transform _transform;
 
@@ -216,6 +218,8 @@ namespace UnityEngine
 					start = k;
 				}
 			}
+			if (parent == null && Runtime.awaking != null && Runtime.awaking.gameObject.instance)
+				parent = Runtime.awaking.transform;
 			GameObject go = null;
 			for (int i = start; i < parts.Length; i++)
 			{

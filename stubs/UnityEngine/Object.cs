@@ -119,6 +119,7 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			var root = CopyTree(srcGo, map);
 			root.name = srcGo.name + "(Clone)";
+			root.instance = !srcGo.inScene;
 			root.transform.localPosition = position ?? srcGo.transform.position;
 			root.transform.localRotation = rotation ?? srcGo.transform.rotation;
 			foreach (var pair in map)

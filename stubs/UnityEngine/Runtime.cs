@@ -45,6 +45,7 @@ namespace UnityEngine
 			FrameCount++;
 			Time.Advance(FrameLength);
 			Input.NextFrame();
+			Advertisements.Advertisement.Frame();
 
 			// Start before the first Update, also for what a Start makes.
 			bool started = true;
@@ -227,12 +228,18 @@ namespace UnityEngine
 					Activate(child.gameObject);
 		}
 
+		// The script whose Awake runs (GameObject.Find makes a prefab instance's missing parts under it).
+		internal static MonoBehaviour awaking;
+
 		internal static void Awaken(MonoBehaviour mb)
 		{
 			if (mb.awoken)
 				return;
 			mb.awoken = true;
+			var outer = awaking;
+			awaking = mb;
 			Send(mb, "Awake");
+			awaking = outer;
 			if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy)
 				Send(mb, "OnEnable");
 		}

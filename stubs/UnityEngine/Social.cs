@@ -1,7 +1,7 @@
 // Stands in for the Unity engine's Social API (the active platform is set by the Google Play
 // stand-in; with none, there is no local user and scores are not reported), the GameCenter
-// platform (iOS only; nothing to show here) and the built-in Unity Ads service, whose ad shows at
-// once and reports Finished.
+// platform (iOS only; nothing to show here) and the built-in Unity Ads service, whose ad plays
+// until the next frame and then reports Finished (Show returns first, as on a device).
 using System;
 
 namespace UnityEngine
@@ -82,9 +82,11 @@ namespace UnityEngine.Advertisements
 			get { return true; }
 		}
 
+		static ShowOptions showing;
+
 		public static bool isShowing
 		{
-			get { return false; }
+			get { return showing != null; }
 		}
 
 		public static bool IsReady(string zoneId)
@@ -95,13 +97,22 @@ namespace UnityEngine.Advertisements
 		public static void Show(string zoneId, ShowOptions options)
 		{
 			Console.Out.WriteLine("Unity Ads: ad shown (" + zoneId + ")");
-			if (options != null && options.resultCallback != null)
-				options.resultCallback(ShowResult.Finished);
+			showing = options ?? new ShowOptions();
+		}
+
+		// The frame after Show: the ad has played to its end.
+		internal static void Frame()
+		{
+			var done = showing;
+			showing = null;
+			if (done != null && done.resultCallback != null)
+				done.resultCallback(ShowResult.Finished);
 		}
 
 		internal static void Reset()
 		{
 			initialized = false;
+			showing = null;
 		}
 	}
 }
