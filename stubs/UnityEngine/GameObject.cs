@@ -1,8 +1,7 @@
 // Stands in for the Unity engine's GameObject: components, activation, Find by name or path, and
 // SendMessage. Scenes are not written here, so a path that Find asks for and no object holds is
-// made then as a blank placeholder object (under the prefab instance when its script asks in
-// Awake: the instance's own part), and a component asked of a placeholder with GetComponent is
-// added to it then.
+// made then as a blank placeholder object, and a component asked of a placeholder with
+// GetComponent is added to it then.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -200,7 +199,8 @@ namespace UnityEngine
 		}
 
 		// By name, or by a path whose end matches ("RecordBar/Record"); "/A/B" starts at a root.
-		// Active objects only. A path no object holds is made as a placeholder.
+		// Active objects only. A path no object holds is made as a placeholder (under the prefab
+		// instance whose script asks in its Awake: the instance's own part).
 		public static GameObject Find(string name)
 		{
 			var found = Lookup(name, true);
