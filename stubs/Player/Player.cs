@@ -58,6 +58,7 @@ public static class Player
 		FillStore(Path.Combine(AppContext.BaseDirectory, "CommonData"));
 		Servers.WebLogServer.Register();
 		Devices.PushDevice.Register();
+		Devices.WebViewDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
