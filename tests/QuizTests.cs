@@ -169,6 +169,7 @@ public class QuizTests
 		Player.Exec("click BottomBar/QuizGame/BtnHint");
 		Player.Exec("wait 0.1");
 		Assert.Contains("Unity Ads: ad shown", Player.Exec("click Dialog_confirm(Clone)/BtnOK"));
+		Player.Exec("wait 0.05");
 		Assert.Equal(hint, Label("ClientArea/QuizGame/Answer/Hint"));
 		Assert.True(Find("ClientArea/QuizGame/Answer/Hint").activeSelf);
 		Assert.False(Find("BottomBar/QuizGame/BtnHint").activeSelf);

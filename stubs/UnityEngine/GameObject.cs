@@ -20,6 +20,7 @@ namespace UnityEngine
 		internal bool activeSelf_ = true;
 		internal bool inScene;
 		internal bool placeholder;
+		internal bool instance;
 		internal bool keepOnLoad;
 		readonly Transform _transform;
 
@@ -202,7 +203,8 @@ namespace UnityEngine
 		}
 
 		// By name, or by a path whose end matches ("RecordBar/Record"); "/A/B" starts at a root.
-		// Active objects only. A path no object holds is made as a placeholder.
+		// Active objects only. A path no object holds is made as a placeholder (under the prefab
+		// instance whose script asks in its Awake: the instance's own part).
 		public static GameObject Find(string name)
 		{
 			var found = Lookup(name, true);
@@ -220,6 +222,8 @@ namespace UnityEngine
 					start = k;
 				}
 			}
+			if (parent == null && Runtime.awaking != null && Runtime.awaking.gameObject.instance)
+				parent = Runtime.awaking.transform;
 			GameObject go = null;
 			for (int i = start; i < parts.Length; i++)
 			{
