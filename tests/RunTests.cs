@@ -42,12 +42,13 @@ public class RunTests
 		Servers.PatchServer.Register(folder);
 	}
 
-	// From the start to the lobby; the run takes the start item the lobby hands on (its pig's).
-	static void Play(MapItem startItem, Action<MsgGameData> editData = null)
+	// From the start (and what a test sets up then) to the lobby; the run takes the start item
+	// the lobby hands on (its pig's).
+	static void Play(MapItem startItem, Action setUp = null)
 	{
 		Player.Boot(NewDevice());
-		if (editData != null)
-			ServeData(editData);
+		if (setUp != null)
+			setUp();
 		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
 		var lobbyHero = Hero;
 		Assert.True(Player.WaitUntil(() => lobbyHero.IsPlaying(), 5));
@@ -57,9 +58,9 @@ public class RunTests
 	}
 
 	// Play; a touch skips the tutorial, the letters fall, the jellyking starts.
-	static Jellyking Run(MapItem startItem = null, Action<MsgGameData> editData = null)
+	static Jellyking Run(MapItem startItem = null, Action setUp = null)
 	{
-		Play(startItem, editData);
+		Play(startItem, setUp);
 		Player.Exec("wait 0.1");
 		Player.Exec("touch 0.5 0.5");
 		var hero = Hero;
@@ -155,12 +156,12 @@ public class RunTests
 	{
 		// Nothing on the way up that would end the flight (a ninja potion or a potion, which the
 		// jellyking bounces off) or make it too big for the rainbow section's open columns (giant).
-		Run(StartItem(BaseObject.ObjectType.JetPackLobby, 150f), data => {
+		Run(StartItem(BaseObject.ObjectType.JetPackLobby, 150f), () => ServeData(data => {
 			foreach (MsgStage stage in data.stages)
 				stage.rateNinja = stage.rateGiant = stage.rateFlower = stage.rateOverwhelming = stage.rateJetpack = stage.rateMagnet = stage.ratePet = 0f;
 			foreach (MsgSectionLine line in data.sections.SelectMany(section => section.section))
 				line.typeInteger = line.typeInteger.Replace('2', '0');
-		});
+		}));
 		Transform camera = GameObject.Find("Main Camera").transform;
 		Assert.True(Player.WaitUntil(() => Player.Exec("dump ClientArea/RunningLines").Contains("\"5000 m\""), 5));
 		Assert.True(Player.WaitUntil(() => camera.position.y > 60f, 5));
@@ -308,5 +309,40 @@ public class RunTests
 		Player.Exec("touch 0.5 0.5");
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnJetpack), 5));
 		Assert.DoesNotContain(Runtime.Objects, go => go.GetComponent<AudioSource>() != null && go.GetComponent<AudioSource>().time > 0f);
+	}
+
+	[Fact]
+	public void TheLotteryPopsABubbleWhichTheJellykingTakesForItsLetter()
+	{
+		// The scene's map settings: a bubble as soon as the run starts; a jetpack takes the
+		// jellyking up to the section it is in.
+		Play(StartItem(BaseObject.ObjectType.JetPackLobby, 30f));
+		Constants.MapConfig config = GameObject.Find("MainGameObject").GetComponent<Constants>().mapConfig;
+		config._minIdleBubbleTime = config._maxIdleBubbleTime = 0.1f;
+		config._ratePopBubble = 1f;
+		Player.Exec("wait 0.1");
+		Player.Exec("touch 0.5 0.5");
+		Jellyking hero = Hero;
+		MapItem bubble = null;
+		MapTerrain section = null;
+		Assert.True(Player.WaitUntil(() => {
+			foreach (MapTerrain terrain in Map.AssocFloor2Terrain.Values)
+				foreach (BaseObject bo in terrain.Children)
+					if (bo.Type >= BaseObject.ObjectType.Bubble_J && bo.Type <= BaseObject.ObjectType.Bubble_Y)
+					{
+						bubble = (MapItem)bo;
+						section = terrain;
+					}
+			return bubble != null;
+		}, 5));
+		Assert.True(bubble.Object.activeInHierarchy);
+
+		// Met on the way, it is taken: its letter lights on the top bar.
+		Assert.True(Player.WaitUntil(() => section.BBox.IsInside(hero.transform.position), 3));
+		iTween.Stop(bubble.Object);
+		bubble.Object.transform.position = hero.transform.position;
+		int index = bubble.Type - BaseObject.ObjectType.Bubble_J;
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.IsStatOn((UserDataManager.UserStat)((int)UserDataManager.UserStat.BubbleJ << index)), 1));
+		Assert.True(Player.WaitUntil(() => Player.FindActive("TopBar/Jellyking/Bubbles/" + new[] { "J", "E", "L-L", "L-R", "Y" }[index]) != null, 2));
 	}
 }
