@@ -42,6 +42,19 @@ public class RunTests
 		Servers.PatchServer.Register(folder);
 	}
 
+	// Data with nothing on a jetpack's way up that would end the flight (a ninja potion or a
+	// potion, which the jellyking bounces off) or make it too big for the rainbow section's open
+	// columns (giant).
+	static void ServeClearWay()
+	{
+		ServeData(data => {
+			foreach (MsgStage stage in data.stages)
+				stage.rateNinja = stage.rateGiant = stage.rateFlower = stage.rateOverwhelming = stage.rateJetpack = stage.rateMagnet = stage.ratePet = 0f;
+			foreach (MsgSectionLine line in data.sections.SelectMany(section => section.section))
+				line.typeInteger = line.typeInteger.Replace('2', '0');
+		});
+	}
+
 	// From the start (and what a test sets up then) to the lobby; the run takes the start item
 	// the lobby hands on (its pig's).
 	static void Play(MapItem startItem, Action setUp = null)
@@ -154,14 +167,7 @@ public class RunTests
 	[Fact]
 	public void AJetpackClimbScrollsTheMapScoresTheHeightAndCrossesTheRainbowIntoStageTwo()
 	{
-		// Nothing on the way up that would end the flight (a ninja potion or a potion, which the
-		// jellyking bounces off) or make it too big for the rainbow section's open columns (giant).
-		Run(StartItem(BaseObject.ObjectType.JetPackLobby, 150f), () => ServeData(data => {
-			foreach (MsgStage stage in data.stages)
-				stage.rateNinja = stage.rateGiant = stage.rateFlower = stage.rateOverwhelming = stage.rateJetpack = stage.rateMagnet = stage.ratePet = 0f;
-			foreach (MsgSectionLine line in data.sections.SelectMany(section => section.section))
-				line.typeInteger = line.typeInteger.Replace('2', '0');
-		}));
+		Run(StartItem(BaseObject.ObjectType.JetPackLobby, 150f), ServeClearWay);
 		Transform camera = GameObject.Find("Main Camera").transform;
 		Assert.True(Player.WaitUntil(() => Player.Exec("dump ClientArea/RunningLines").Contains("\"5000 m\""), 5));
 		Assert.True(Player.WaitUntil(() => camera.position.y > 60f, 5));
@@ -276,17 +282,24 @@ public class RunTests
 	}
 
 	[Fact]
-	public void AFallEndsTheRunSavesTheRecordAndOpensTheResultDialog()
+	public void AFallEndsTheRunSavesTheRecordAndOpensTheResultDialogWhichKeepsTheRunsValues()
 	{
-		Jellyking hero = Run();
+		// Up 30 m by jetpack, then nothing to land on.
+		Jellyking hero = Run(StartItem(BaseObject.ObjectType.JetPackLobby, 30f), ServeClearWay);
+		Assert.True(Player.WaitUntil(() => !UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnJetpack), 5));
 		EmptyMap();
 		Assert.True(Player.WaitUntil(() => Player.FindActive("Dialog Root/Dialog_result(Clone)") != null, 5));
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.IsStatOn(UserDataManager.UserStat.GameOver), 3));
 		Assert.False(hero.IsPlaying());
 		Assert.Contains("fill=0", Player.Exec("dump HPBar/HP1"));
 		uint score = UserDataManager.instance.Score;
-		Assert.True(score >= 500);
+		Assert.True(score >= 3000);
 		Assert.Equal(score, UserDataManager.instance.MaxScore);
+		// The result counts up, then asks a nickname for the good score's rank: the run's values
+		// stay for it (no lobby is made in MainScene).
+		Assert.True(Player.WaitUntil(() => Player.FindActive("DialogPopupNick(Clone)") != null, 10));
+		Player.Exec("wait 0.5");
+		Assert.Equal(score, UserDataManager.instance.Score);
 		// Saved: the user read back from the device has the run's score.
 		UserDataManager.instance.Init();
 		Assert.Equal(score, UserDataManager.instance.user.score);
