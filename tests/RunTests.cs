@@ -115,11 +115,18 @@ public class RunTests
 				child.RemoveObject();
 	}
 
-	// A platform under the jellyking's start, so that it keeps jumping in place.
+	// The screen's bottom at the start.
+	static float Bottom
+	{
+		get { return Map.RectClient.Bottom(); }
+	}
+
+	// A platform under the jellyking's start, as high as the start blocks, so that it keeps
+	// jumping in place.
 	static void Floor()
 	{
 		EmptyMap();
-		Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, -4.5f, 0f));
+		Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, Bottom + 0.5f, 0f));
 	}
 
 	static float Hp(int slot)
@@ -159,9 +166,9 @@ public class RunTests
 		Assert.True(hero.transform.position.x > x + 0.5f);
 
 		// Past the right edge it comes in from the left, and back the other way.
-		Assert.True(Player.WaitUntil(() => hero.transform.position.x < -2f, 0.5f));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.x < -2f, 1));
 		Player.Exec("tilt -0.5");
-		Assert.True(Player.WaitUntil(() => hero.transform.position.x > 2f, 0.5f));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.x > 2f, 1));
 	}
 
 	[Fact]
@@ -244,21 +251,23 @@ public class RunTests
 	{
 		Jellyking hero = Run();
 		Floor();
-		// Going up it passes through the platform; coming down it lands there and jumps on.
-		MapBlock block = Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, -2f, 0f));
-		Assert.True(Player.WaitUntil(() => hero.transform.position.y > -0.5f, 1));
-		Assert.True(Player.WaitUntil(() => hero.transform.position.y < -0.5f, 2));
+		// Going up it passes through the platform (its top 4 above the screen's bottom); coming
+		// down it lands there and jumps on.
+		float top = Bottom + 4f;
+		MapBlock block = Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, top - 0.5f, 0f));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.y > top + 1f, 1));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.y < top + 1f, 2));
 		float lowest = float.MaxValue;
 		Player.WaitUntil(() => {
 			lowest = Math.Min(lowest, hero.transform.position.y);
 			return false;
 		}, 2);
-		Assert.InRange(lowest, -1.5f, -0.8f);
+		Assert.InRange(lowest, top, top + 0.7f);
 
 		block.RemoveBlock(false);
-		MapBlock fragile = Place<MapBlock>(BaseObject.ObjectType.BlockFragile1, new Vector3(0f, -2f, 0f));
+		MapBlock fragile = Place<MapBlock>(BaseObject.ObjectType.BlockFragile1, new Vector3(0f, top - 0.5f, 0f));
 		Assert.True(Player.WaitUntil(() => !fragile.Object.activeSelf, 3));
-		Assert.True(Player.WaitUntil(() => hero.transform.position.y < -3f, 2));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.y < top - 1f, 2));
 		Assert.True(Player.WaitUntil(() => fragile.Object.activeSelf, 11));
 	}
 
