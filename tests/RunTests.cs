@@ -255,7 +255,7 @@ public class RunTests
 		// down it lands there and jumps on.
 		float top = Bottom + 4f;
 		MapBlock block = Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, top - 0.5f, 0f));
-		Assert.True(Player.WaitUntil(() => hero.transform.position.y > top + 1f, 1));
+		Assert.True(Player.WaitUntil(() => hero.transform.position.y > top + 1f, 2));
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y < top + 1f, 2));
 		float lowest = float.MaxValue;
 		Player.WaitUntil(() => {

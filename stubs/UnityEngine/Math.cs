@@ -33,7 +33,7 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
-			return string.Format("({0:F1}, {1:F1})", x, y);
+			return "(" + Vector3.F1(x) + ", " + Vector3.F1(y) + ")";
 		}
 	}
 
@@ -89,7 +89,14 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
-			return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
+			return "(" + F1(x) + ", " + F1(y) + ", " + F1(z) + ")";
+		}
+
+		// One decimal, as Unity's runtime prints it: a value that rounds to zero has no sign.
+		internal static string F1(float v)
+		{
+			string s = v.ToString("F1");
+			return s == "-0.0" ? "0.0" : s;
 		}
 	}
 
