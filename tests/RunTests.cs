@@ -179,9 +179,10 @@ public class RunTests
 		Assert.True(Player.WaitUntil(() => Player.Exec("dump ClientArea/RunningLines").Contains("\"5000 m\""), 5));
 		Assert.True(Player.WaitUntil(() => camera.position.y > 60f, 5));
 
-		// Sections below are dropped and new ones come above; the score is the height.
+		// Sections below are dropped and new ones come above, past the screen's top; the score is
+		// the height.
 		Assert.DoesNotContain(1, Map.AssocFloor2Terrain.Keys);
-		Assert.True(Map.AssocFloor2Terrain.Values.Max(t => t.BBox.Top()) > camera.position.y + 5f);
+		Assert.True(Map.AssocFloor2Terrain.Values.Max(t => t.BBox.Top()) > Map.RectClient.Top());
 		string score = Player.Exec("dump TopBar/Jellyking/Score");
 		Assert.Contains(string.Format("\"{0:#,###} M\"", UserDataManager.instance.Score), score);
 		Assert.True(UserDataManager.instance.Score > 6000);

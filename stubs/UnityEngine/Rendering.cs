@@ -58,8 +58,9 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		// Half the view's height in world units.
-		public float orthographicSize { get; set; } = 5f;
+		// Half the view's height in world units: 6.4, as the game's scenes set it (the 1280 px high
+		// screen at 100 px a unit; MapTerrain's start blocks stand at the 720 px width's edges, +-3.59).
+		public float orthographicSize { get; set; } = 6.4f;
 
 		float HalfWidth
 		{
