@@ -24,10 +24,12 @@ public class ResultTests
 		Player.Exec("wait 1");
 	}
 
-	// The hero dies at that height (as when it falls out of the screen): the result comes in.
+	// The hero dies at that height as when it falls out of the screen (marked dead first, so
+	// that its fall ends no second run): the result comes in.
 	static void GameOver(uint score)
 	{
 		UserDataManager.instance.Score = score;
+		UserDataManager.instance.AddStat(UserDataManager.UserStat.JellykingDead);
 		typeof(Jellyking).GetMethod("OnJellykingDie", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Hero, null);
 		Assert.NotNull(Player.FindActive("Dialog_result(Clone)"));
 	}

@@ -338,8 +338,8 @@ public class RunTests
 	public void TheLotteryPopsABubbleWhichTheJellykingTakesForItsLetter()
 	{
 		// The scene's map settings: a bubble as soon as the run starts; a jetpack takes the
-		// jellyking up to the section it is in.
-		Play(StartItem(BaseObject.ObjectType.JetPackLobby, 30f));
+		// jellyking up to the section it is in, with nothing on its way that ends the flight.
+		Play(StartItem(BaseObject.ObjectType.JetPackLobby, 30f), ServeClearWay);
 		Constants.MapConfig config = GameObject.Find("MainGameObject").GetComponent<Constants>().mapConfig;
 		config._minIdleBubbleTime = config._maxIdleBubbleTime = 0.1f;
 		config._ratePopBubble = 1f;
