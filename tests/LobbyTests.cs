@@ -22,7 +22,7 @@ public class LobbyTests
 	}
 
 	// The patch server serves the game's data files as edited.
-	static void ServeData(Action<MsgGameData> editData, Action<MsgGameString> editStrings)
+	internal static void ServeData(Action<MsgGameData> editData, Action<MsgGameString> editStrings)
 	{
 		string folder = NewDevice() + "-server";
 		Directory.CreateDirectory(folder);

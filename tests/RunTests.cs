@@ -24,35 +24,17 @@ public class RunTests
 		get { return GameObject.Find("Root/Map").GetComponent<MapManager>(); }
 	}
 
-	// The patch server serves the game's data as edited.
-	static void ServeData(Action<MsgGameData> edit)
-	{
-		string folder = NewDevice() + "-server";
-		Directory.CreateDirectory(folder);
-		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "CommonData")))
-			File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-		string gamedata = Path.Combine(folder, "gamedata.pb");
-		var serializer = new Serializer();
-		MsgGameData data;
-		using (var stream = File.OpenRead(gamedata))
-			data = (MsgGameData)serializer.Deserialize(stream, null, typeof(MsgGameData));
-		edit(data);
-		using (var stream = File.Create(gamedata))
-			serializer.Serialize(stream, data);
-		Servers.PatchServer.Register(folder);
-	}
-
 	// Data with nothing on a jetpack's way up that would end the flight (a ninja potion or a
 	// potion, which the jellyking bounces off) or make it too big for the rainbow section's open
 	// columns (giant).
 	static void ServeClearWay()
 	{
-		ServeData(data => {
+		LobbyTests.ServeData(data => {
 			foreach (MsgStage stage in data.stages)
 				stage.rateNinja = stage.rateGiant = stage.rateFlower = stage.rateOverwhelming = stage.rateJetpack = stage.rateMagnet = stage.ratePet = 0f;
 			foreach (MsgSectionLine line in data.sections.SelectMany(section => section.section))
 				line.typeInteger = line.typeInteger.Replace('2', '0');
-		});
+		}, strings => { });
 	}
 
 	// From the start (and what a test sets up then) to the lobby; the run takes the start item
