@@ -22,6 +22,7 @@ namespace UnityEngine
 		internal bool placeholder;
 		internal bool instance;
 		internal bool keepOnLoad;
+		internal Vector2 artSize = new Vector2(1f, 1f);
 		readonly Transform _transform;
 
 		public GameObject() : this("New Game Object")
@@ -127,6 +128,10 @@ namespace UnityEngine
 				Runtime.Register(go);
 			if (parent != null)
 				go.transform.SetParent(parent, false);
+			var path = name;
+			for (var t = parent; t != null; t = t.parent)
+				path = t.name + "/" + path;
+			Held.Apply(go, path);
 			return go;
 		}
 

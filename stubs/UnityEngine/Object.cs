@@ -136,6 +136,7 @@ namespace UnityEngine
 			var go = new GameObject(src.name, false);
 			go.activeSelf = src.activeSelf;
 			go.placeholder = src.placeholder;
+			go.artSize = src.artSize;
 			go.hideFlags = src.hideFlags;
 			map[src] = go;
 			map[src.transform] = go.transform;

@@ -1,5 +1,5 @@
-// Stands in for the Unity engine's 2D physics: colliders with bounds from the object's position and
-// scale, Rigidbody2D rotation, and Physics2D.Raycast against the colliders' bounds. No simulation
+// Stands in for the Unity engine's 2D physics: colliders with bounds from the object's position,
+// scale and blank art's size (Held), Rigidbody2D rotation, and Physics2D.Raycast against the colliders' bounds. No simulation
 // runs (nothing falls or collides on its own). Objects carry no engine layer here, so a raycast's
 // layer mask selects nothing out.
 using System;
@@ -20,7 +20,7 @@ namespace UnityEngine
 	{
 		internal virtual Vector2 Size
 		{
-			get { return new Vector2(1f, 1f); }
+			get { return gameObject.artSize; }
 		}
 
 		public Bounds bounds
@@ -35,7 +35,14 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size { get; set; } = new Vector2(1f, 1f);
+		Vector2? fitted;
+
+		// Unset, the box fits the art, as the engine fits a new box to its sprite.
+		public Vector2 size
+		{
+			get { return fitted ?? gameObject.artSize; }
+			set { fitted = value; }
+		}
 
 		internal override Vector2 Size
 		{

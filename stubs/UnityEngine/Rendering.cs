@@ -1,6 +1,6 @@
 // Stands in for the Unity engine's drawing, animation and sound components. Nothing is drawn or
-// heard: Renderer bounds come from the object's position and scale (a blank sprite is one unit
-// square), the Camera is orthographic and maps viewport, screen and world by its position and
+// heard: Renderer bounds come from the object's position, scale and blank art's size (Held), the
+// Camera is orthographic and maps viewport, screen and world by its position and
 // orthographicSize, Animator keeps its integer parameters, AudioSource its clip and play state, GUI
 // draws nothing.
 using System;
@@ -20,7 +20,8 @@ namespace UnityEngine
 			get
 			{
 				var s = transform.lossyScale;
-				return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), 0f));
+				var art = gameObject.artSize;
+				return new Bounds(transform.position, new Vector3(Math.Abs(art.x * s.x), Math.Abs(art.y * s.y), 0f));
 			}
 		}
 

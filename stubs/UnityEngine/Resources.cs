@@ -72,6 +72,7 @@ namespace UnityEngine
 			{
 				var prefab = new GameObject(name, false);
 				prefab.placeholder = true;
+				Held.Apply(prefab, path);
 				asset = prefab;
 			}
 			else
