@@ -8,8 +8,8 @@
 //   the current value instead), oncomplete / oncompletetarget / oncompleteparams.
 // A callback goes to every script on the target (default: the tweened object) with a method of
 // that name, as the engine's SendMessage: a method that takes nothing is called without the value.
-// A new tween of a kind stops the one of the same kind already running on the object; Stop ends
-// tweens without their oncomplete.
+// A new MoveTo or ScaleTo stops the one of the same kind already running on the object; value
+// tweens move nothing, so they run side by side. Stop ends tweens without their oncomplete.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -81,7 +81,8 @@ public class iTween : MonoBehaviour
 	{
 		if (target == null)
 			return;
-		Stop(target, kind);
+		if (kind != "ValueTo")
+			Stop(target, kind);
 		var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		foreach (DictionaryEntry e in table)
 			args[e.Key.ToString()] = e.Value;
