@@ -331,12 +331,19 @@ public class UserDataManager : ScriptableObject
 
 	/// <summary>
 	/// The reset of a run: score, HP, stage and the run's gold, and every flag but those in
-	/// KEEP_ON_RESET. The start item stays for the run to use.
+	/// KEEP_ON_RESET. The life start item adds a slot of HP, up to MAX_LIFE_DECK_NUM, before the
+	/// run's HUD shows them; the start item stays for the run to use.
 	/// </summary>
 	public void Reset()
 	{
 		Score = 0;
 		MaxHP = BASIC_LIFE_DECK_NUM;
+		if( StartItem != null && StartItem.Type == BaseObject.ObjectType.LifeLobby )
+		{
+			float life = 1f;
+			StartItem.GetReward( ref life );
+			MaxHP = Mathf.Min( MaxHP + life, MAX_LIFE_DECK_NUM );
+		}
 		HP = MaxHP;
 		CurrentStage = 1;
 		GainedGold = 0;
@@ -344,19 +351,11 @@ public class UserDataManager : ScriptableObject
 	}
 
 	/// <summary>
-	/// Called when the run has taken its start item. The life start item adds a slot of HP, up
-	/// to MAX_LIFE_DECK_NUM; the others were applied by Jellyking.
+	/// Called when the run has taken its start item (the others than life were applied by
+	/// Jellyking).
 	/// </summary>
 	public void ResetStartItem()
 	{
-		if( StartItem != null && StartItem.Type == BaseObject.ObjectType.LifeLobby )
-		{
-			float life = 1f;
-			StartItem.GetReward( ref life );
-			MaxHP = Mathf.Min( MaxHP + life, MAX_LIFE_DECK_NUM );
-			HP = MaxHP;
-		}
-
 		StartItem = null;
 	}
 
