@@ -37,9 +37,9 @@ public class RunTests
 		}, strings => { });
 	}
 
-	// From the start (and what a test sets up then) to the lobby; the run takes the start item
-	// the lobby hands on (its pig's).
-	static void Play(MapItem startItem, Action setUp = null)
+	// From the start (and what a test sets up then) to the lobby (and what it sets up there); the
+	// run takes the start item the lobby hands on (its pig's).
+	static void Play(MapItem startItem, Action setUp = null, Action inLobby = null)
 	{
 		Player.Boot(NewDevice());
 		if (setUp != null)
@@ -48,6 +48,8 @@ public class RunTests
 		var lobbyHero = Hero;
 		Assert.True(Player.WaitUntil(() => lobbyHero.IsPlaying(), 5));
 		UserDataManager.instance.StartItem = startItem;
+		if (inLobby != null)
+			inLobby();
 		Player.Exec("click BottomBar/Lobby/BtnPlay");
 		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "MainScene", 5));
 	}
@@ -89,26 +91,20 @@ public class RunTests
 		return bo;
 	}
 
-	// The sections made so far emptied: the jellyking meets only what a test puts there.
+	// The sections made so far emptied but for the start blocks: the jellyking meets only what a
+	// test puts there.
 	static void EmptyMap()
 	{
 		foreach (MapTerrain terrain in Map.AssocFloor2Terrain.Values)
 			foreach (BaseObject child in terrain.Children)
-				child.RemoveObject();
+				if (child.Type != BaseObject.ObjectType.BlockStart)
+					child.RemoveObject();
 	}
 
 	// The screen's bottom at the start.
 	static float Bottom
 	{
 		get { return Map.RectClient.Bottom(); }
-	}
-
-	// A platform under the jellyking's start, as high as the start blocks, so that it keeps
-	// jumping in place.
-	static void Floor()
-	{
-		EmptyMap();
-		Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, Bottom + 0.5f, 0f));
 	}
 
 	static float Hp(int slot)
@@ -136,6 +132,39 @@ public class RunTests
 		Assert.Null(UserDataManager.instance.StartItem);
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y > startY + 3f, 1));
 		Assert.True(SoundManager.instance.BGM1.time > 0f);
+	}
+
+	[Fact]
+	public void FromTheFourthRunOnTheRunStartsByItselfAndGoesOnWithNoTilt()
+	{
+		Play(null, null, () => UserDataManager.instance.ShownTutorialCount = 3);
+		Jellyking hero = Hero;
+		Assert.True(Player.WaitUntil(() => hero.IsPlaying(), 5));
+		Assert.Null(Player.FindActive("UI Root/DialogTutorial"));
+		Assert.Null(Player.FindActive("Root/Tutorial"));
+
+		// It lands on the start blocks (or a platform above them) and jumps on, in the screen.
+		float low = float.MaxValue, high = float.MinValue;
+		Player.WaitUntil(() => {
+			low = Math.Min(low, hero.transform.position.y);
+			high = Math.Max(high, hero.transform.position.y);
+			return false;
+		}, 5);
+		Assert.True(hero.IsPlaying());
+		Assert.InRange(low, Bottom, Bottom + 4f);
+		Assert.True(high > low + 3f);
+	}
+
+	[Fact]
+	public void AHeartFromTheLobbyShowsAFourthHpSlotFromTheRunsStart()
+	{
+		Play(StartItem(BaseObject.ObjectType.LifeLobby, 1f));
+		Player.Exec("wait 0.1");
+		Assert.Equal(1f, Hp(4));
+		Assert.NotNull(Player.FindActive("HPBar/HP4"));
+		Player.Exec("touch 0.5 0.5");
+		Assert.True(Player.WaitUntil(() => Hero.IsPlaying(), 5));
+		Assert.Equal(4f, UserDataManager.instance.HP);
 	}
 
 	[Fact]
@@ -174,7 +203,11 @@ public class RunTests
 		Assert.True(Player.WaitUntil(() => Player.FindActive("Root/Map/Semiboss_warning(Clone)") != null, 5));
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.CurrentStage == 2, 10));
 		Assert.True(Player.WaitUntil(() => Math.Abs(camera.position.y) < 10f, 3));
-		Assert.Contains("sprite=bg_2", Player.Exec("dump Root/Background"));
+		// The next stage's background fades in over the last one's, then stands alone.
+		Assert.True(Player.WaitUntil(() => Player.FindActive("Root/Background/bg-fadein") == null, 2));
+		string background = Player.Exec("dump Root/Background");
+		Assert.Contains("sprite=bg_2", background);
+		Assert.DoesNotContain("bg_1", background);
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.Score > 11000, 5));
 	}
 
@@ -183,7 +216,7 @@ public class RunTests
 	{
 		Jellyking hero = Run(StartItem(BaseObject.ObjectType.NinjaLobby, 0f));
 		float start = Time.time;
-		Floor();
+		EmptyMap();
 		Assert.True(UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnNinja));
 		Assert.Contains("Touch!", Player.Exec("dump UI Root/Tooltip"));
 		Player.Exec("touch 0.5 0.9");
@@ -201,7 +234,7 @@ public class RunTests
 	public void AGhostHurtsThenTheJellykingIsImmuneAWhileAShieldKnocksGhostsOffAPotionHealsGoldCounts()
 	{
 		Jellyking hero = Run();
-		Floor();
+		EmptyMap();
 		Place<MapEnemy>(BaseObject.ObjectType.EnemyGhost, hero.transform.position).AttackDamage = 1f;
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.HP == 2f, 1));
 		Assert.Equal(0f, Hp(3));
@@ -230,14 +263,46 @@ public class RunTests
 	}
 
 	[Fact]
+	public void AGhostWalksItsPlatformFromEndToEnd()
+	{
+		// Data where each block that may carry an enemy carries a ghost.
+		Run(null, () => LobbyTests.ServeData(data => {
+			foreach (MsgStage stage in data.stages)
+			{
+				stage.rateGhost = 1f;
+				stage.rateSpike = 0f;
+			}
+		}, strings => { }));
+		// The highest, out of the jellyking's way.
+		MapEnemy ghost = null;
+		foreach (MapTerrain terrain in Map.AssocFloor2Terrain.Values)
+			foreach (BaseObject block in terrain.Children)
+				foreach (BaseObject child in block.Children)
+					if (child.Type == BaseObject.ObjectType.EnemyGhost && (ghost == null || child.Object.transform.position.y > ghost.Object.transform.position.y))
+						ghost = (MapEnemy)child;
+
+		Transform at = ghost.Object.transform;
+		float left = float.MaxValue, right = float.MinValue;
+		Player.WaitUntil(() => {
+			left = Math.Min(left, at.localPosition.x);
+			right = Math.Max(right, at.localPosition.x);
+			return false;
+		}, 1.5f);
+		float room = JellyBubble.Util.GetObjectBound(at.parent.gameObject).size.x - JellyBubble.Util.GetObjectBound(ghost.Object).size.x;
+		Assert.True(room > 0f);
+		Assert.InRange(right - left, room - 0.05f, room + 0.05f);
+	}
+
+	[Fact]
 	public void PlatformsHoldTheJellykingOnlyFromAboveAndAFragileOneFallsAndComesBack()
 	{
 		Jellyking hero = Run();
-		Floor();
-		// Going up it passes through the platform (its top 4 above the screen's bottom); coming
-		// down it lands there and jumps on.
-		float top = Bottom + 4f;
-		MapBlock block = Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, new Vector3(0f, top - 0.5f, 0f));
+		EmptyMap();
+		// Going up from the start blocks it passes through the platform (4.5 above the screen's
+		// bottom); coming down it lands there and jumps on.
+		var at = new Vector3(0f, Bottom + 4.5f, 0f);
+		MapBlock block = Place<MapBlock>(BaseObject.ObjectType.BlockNormal1, at);
+		float top = JellyBubble.Util.GetObjectBound(block.Object).max.y;
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y > top + 1f, 2));
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y < top + 1f, 2));
 		float lowest = float.MaxValue;
@@ -248,7 +313,7 @@ public class RunTests
 		Assert.InRange(lowest, top, top + 0.7f);
 
 		block.RemoveBlock(false);
-		MapBlock fragile = Place<MapBlock>(BaseObject.ObjectType.BlockFragile1, new Vector3(0f, top - 0.5f, 0f));
+		MapBlock fragile = Place<MapBlock>(BaseObject.ObjectType.BlockFragile1, at);
 		Assert.True(Player.WaitUntil(() => !fragile.Object.activeSelf, 3));
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y < top - 1f, 2));
 		Assert.True(Player.WaitUntil(() => fragile.Object.activeSelf, 11));
