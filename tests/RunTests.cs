@@ -135,7 +135,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void FromTheFourthRunOnTheRunStartsByItselfAndGoesOnWithNoTilt()
+	public void FromTheFourthRunOnTheRunStartsByItselfAndTheJellykingBouncesOnTheStartBlocks()
 	{
 		Play(null, null, () => UserDataManager.instance.ShownTutorialCount = 3);
 		Jellyking hero = Hero;
@@ -143,7 +143,9 @@ public class RunTests
 		Assert.Null(Player.FindActive("UI Root/DialogTutorial"));
 		Assert.Null(Player.FindActive("Root/Tutorial"));
 
-		// It lands on the start blocks (or a platform above them) and jumps on, in the screen.
+		// With no tilt it lands on the start blocks each time (the rest of the map emptied) and
+		// jumps on, in the screen.
+		EmptyMap();
 		float low = float.MaxValue, high = float.MinValue;
 		Player.WaitUntil(() => {
 			low = Math.Min(low, hero.transform.position.y);
