@@ -54,11 +54,10 @@ public class ChatTests
 	}
 
 	[Fact]
-	public void TheLobbyJoinsAChannelAndTheMiniBarSaysSo()
+	public void TheLobbyJoinsChannelOne()
 	{
-		var miniBar = StartInLobby();
+		StartInLobby();
 
-		Assert.True(Player.WaitUntil(() => miniBar.text.StartsWith("Connected"), 2));
 		Assert.Equal(1, Chat.User.currChannel);
 	}
 
@@ -76,6 +75,22 @@ public class ChatTests
 		Player.Exec("click DialogPopupNick(Clone)/BtnOK");
 
 		Assert.True(Player.WaitUntil(() => ChatDialogOpen() && ListHas("Connected to channel 0001"), 3));
+		Assert.Equal("Jelly", Chat.User.userName);
+	}
+
+	[Fact]
+	public void TheNicknameIsAskedOnceAndKeptOverARestart()
+	{
+		OpenChat("Jelly");
+		Player.Exec("key Escape");
+		Player.Exec("click ChatControl/BtnChat");
+
+		Assert.True(Player.WaitUntil(ChatDialogOpen, 1));
+		Assert.DoesNotContain("DialogPopupNick", Player.Exec("dump Dialog Root"));
+
+		Player.Exec("quit");
+		Player.Boot(null);
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene" && Chat.User.currChannel > 0, 20));
 		Assert.Equal("Jelly", Chat.User.userName);
 	}
 

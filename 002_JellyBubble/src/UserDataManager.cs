@@ -571,11 +571,14 @@ public class UserDataManager : ScriptableObject
 
 	// chat, tutorials, review, ranking, facebook
 	/// <summary>
-	/// True once a chat nickname is set. id is the stored user id, 0 when there is none.
+	/// True once a chat nickname is set. id is the stored user id, 0 when there is none; a user
+	/// with a nickname and no id is given one here, kept with the user from then on.
 	/// </summary>
 	public bool GetUserNameToChat( out string name, out int id )
 	{
 		name = ( user != null ) ? user.name : string.Empty;
+		if( !string.IsNullOrEmpty( name ) && user.user_id == 0 )
+			user.user_id = (ulong)new System.Random().Next( 1, int.MaxValue );
 		id = ( user != null ) ? (int)user.user_id : 0;
 
 		return !string.IsNullOrEmpty( name );
