@@ -150,11 +150,6 @@ public class ChatMiniBar : MonoBehaviour {
 			str = NGUIText.StripSymbols(notice.Msg);
 			colorRef = JJChatManager.Instance.GetColorByGrade(99);
 			break;
-
-		case ChatItem.ChatItemType.JoinChatItem:
-			str = NGUIText.StripSymbols(ci.Msg);
-			colorRef = JJChatManager.Instance.GetColorByGrade(99);
-			break;
 		}
 
 		// System messages always replace the text. While one is held (_bDispNotice), user and
