@@ -179,6 +179,20 @@ public class ResultTests
 	}
 
 	[Fact]
+	public void SharingANewRecordOnTwitterPostsThePictureAndPaysTheReward()
+	{
+		StartRun();
+		GameOver(5000);
+		WaitResult();
+		Appear("Dialog_share(Clone)");
+		ulong gold = UserDataManager.instance.Gold;
+
+		Assert.Contains("[twitter] posted \"I reached 5000m!\" with the picture", Player.Exec("click BtnShareTwitter"));
+		Assert.Equal(gold + 50000, UserDataManager.instance.Gold);
+		Assert.Contains("Reward! [ffc81f]50,000Golds[-]", Player.Exec("dump UI Root/Dialog Root"));
+	}
+
+	[Fact]
 	public void ANewBestAboveTheMarkIsAnnouncedInTheChatWhenTheResultCloses()
 	{
 		StartRun();

@@ -59,6 +59,7 @@ public static class Player
 		Servers.WebLogServer.Register();
 		Devices.PushDevice.Register();
 		Devices.WebViewDevice.Register();
+		Devices.ActivityDevice.Register();
 
 		Application.LoadLevel("IntroScene");
 		Runtime.Frame();
