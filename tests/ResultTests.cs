@@ -228,6 +228,23 @@ public class ResultTests
 	}
 
 	[Fact]
+	public void ARankedScoreIsListedAfterARestartAndOnAnotherDevice()
+	{
+		StartRun();
+		bool sent = false;
+		RankingManager.Instance.SetMyScore(new IRankData("Bob", 3000, false, null), "shop.costumenone", "hi", (succ, _) => sent = succ);
+		Assert.True(Player.WaitUntil(() => sent, 2));
+
+		Player.Exec("quit");
+		Player.Boot(null);
+		Assert.True(Player.WaitUntil(() => RankingManager.Instance.MyRank.rank == 1, 20));
+		Assert.Equal(3000u, RankingManager.Instance.MyRank.score);
+
+		StartRun();
+		Assert.True(Player.WaitUntil(() => RankingManager.Instance.TopRanks.Exists(r => r.nickName == "Bob"), 2));
+	}
+
+	[Fact]
 	public void ARankStoredInAnotherMonthIsResetBeforeTheNewScoreCounts()
 	{
 		StartRun();

@@ -28,6 +28,10 @@ public static class Player
 		new[] { "FacebookManager", "FacebookManager" },
 	};
 
+	// The servers' folder (the ranking server's rows), which outlives the player and is shared by
+	// every device: env JELLYBUBBLE_SERVERS.
+	public static string ServerPath = Environment.GetEnvironmentVariable("JELLYBUBBLE_SERVERS") ?? "./server-data";
+
 	public static int Main(string[] args)
 	{
 		Boot(null);
@@ -51,7 +55,7 @@ public static class Player
 		StartStaticsAfresh(Assembly.Load("Assembly-CSharp"));
 
 		Servers.TimeServer.Register();
-		Servers.RankingServer.Register();
+		Servers.RankingServer.Register(ServerPath);
 		Servers.ChatServer.Register();
 		Devices.BillingDevice.Register();
 		Servers.PatchServer.Register(Path.Combine(AppContext.BaseDirectory, "CommonData"));

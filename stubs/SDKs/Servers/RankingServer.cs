@@ -5,13 +5,16 @@
 //   GET http://api.ranking.example/ranking/list?user_id=&count=
 //       -> {"top": [row...], "me": row or null}, row = {"rank", "score", "nick", "comment", "avatar"}
 // Rows with a score above 0 are ranked by score, the earlier score first on a tie; a row at 0 has
-// rank 0. The rows live in memory from Register on; answers are computed in process through the
-// engine's WWW.Servers, nothing leaves the machine.
+// rank 0. The rows are kept in ranking.json in the server's folder given to Register (read there,
+// written at each change), so they outlive the player and are shared by every device; answers are
+// computed in process through the engine's WWW.Servers, nothing leaves the machine.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -33,12 +36,21 @@ namespace Servers
 
 		static Dictionary<string, Row> rows = new Dictionary<string, Row>();
 		static long submits;
+		static string file;
 
-		public static void Register()
+		public static void Register(string folder)
 		{
-			rows = new Dictionary<string, Row>();
-			submits = 0;
+			file = Path.Combine(folder, "ranking.json");
+			var kept = File.Exists(file) ? JsonConvert.DeserializeObject<List<Row>>(File.ReadAllText(file)) : new List<Row>();
+			rows = kept.ToDictionary(r => r.userId);
+			submits = kept.Count > 0 ? kept.Max(r => r.order) : 0;
 			WWW.Servers[Host] = Answer;
+		}
+
+		static void Save()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, JsonConvert.SerializeObject(rows.Values));
 		}
 
 		static byte[] Answer(string url)
@@ -71,11 +83,15 @@ namespace Servers
 					if (row.score != score)
 						row.order = ++submits;
 					row.score = score;
+					Save();
 					answer = new JObject { ["result"] = "ok" };
 					break;
 				case "/ranking/reset":
 					if (rows.TryGetValue(userId, out row))
+					{
 						row.score = 0;
+						Save();
+					}
 					answer = new JObject { ["result"] = "ok" };
 					break;
 				case "/ranking/list":
