@@ -125,6 +125,7 @@ public class QuizTests
 		string answer = Answer();
 		Type(" " + answer.Substring(0, 1) + " " + answer.Substring(1) + " ");
 		Assert.True(Find("ClientArea/QuizGame/CorrectSign/sign").activeSelf);
+		Assert.Equal("Correct! :)", Label("ClientArea/QuizGame/Question/question"));
 		Assert.True(Player.WaitUntil(() => Label("TopBar/QuizGame/ProgressBar/txt") == "2/10", 2));
 		Assert.False(Find("ClientArea/QuizGame/CorrectSign/sign").activeSelf);
 

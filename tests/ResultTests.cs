@@ -206,12 +206,13 @@ public class ResultTests
 		Assert.True(Player.WaitUntil(() => JellyBubble.JJChatManager.Instance.ChatList.Exists(c => c.Msg.Contains("New High Record! 70,000m by Bob")), 2));
 	}
 
+	// Anywhere in stage 1 (stage_length and the rainbow section: 11,280 m).
 	[Fact]
 	public void AGoodScoreIsRankedUnderTheNicknameAndCommentAskedFor()
 	{
 		StartRun();
 		Player.Exec("wait 8");
-		GameOver(2000);
+		GameOver(8317);
 		WaitResult();
 
 		Player.Exec("type InputName Bob");
@@ -223,7 +224,7 @@ public class ResultTests
 		var ranking = RankingManager.Instance;
 		Assert.True(Player.WaitUntil(() => ranking.MyRank.rank == 1, 2));
 		Assert.Equal("Bob", ranking.MyRank.nickName);
-		Assert.Equal(2000u, ranking.MyRank.score);
+		Assert.Equal(8317u, ranking.MyRank.score);
 		Assert.Equal("Hello", ranking.MyRank.comment);
 	}
 
