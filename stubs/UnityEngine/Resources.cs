@@ -29,17 +29,7 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public TextAsset()
-		{
-		}
-
-		// Unity's constructor for an asset made from bytes in code (the game's ResourceManager).
-		public TextAsset(ReadOnlySpan<byte> bytes)
-		{
-			this.bytes = bytes.ToArray();
-		}
-
-		public byte[] bytes { get; internal set; }
+		public byte[] bytes { get; }
 	}
 
 	public class Material : Object
