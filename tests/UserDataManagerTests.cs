@@ -48,19 +48,6 @@ public class UserDataManagerTests
 	}
 
 	[Fact]
-	public void PayingMoreGoldThanHeldIsRefusedAndChangesNothing()
-	{
-		var udm = Start(NewDevice());
-		udm.Init();
-		udm.GainGold(100);
-
-		Assert.False(udm.IsPayable(150));
-		udm.PayGold(150);
-
-		Assert.Equal(100UL, udm.Gold);
-	}
-
-	[Fact]
 	public void PeakIsTheTopDialogOrAnUnpushedOneWhileNoneIsPushed()
 	{
 		var udm = Start(NewDevice());

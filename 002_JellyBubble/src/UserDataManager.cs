@@ -446,19 +446,14 @@ public class UserDataManager : ScriptableObject
 		return Gem >= gem;
 	}
 
-	/// <summary>
-	/// Refused, with nothing changed, when the user holds less.
-	/// </summary>
 	public void PayGold( uint gold )
 	{
-		if( IsPayable( gold ) )
-			Gold -= gold;
+		Gold -= gold;
 	}
 
 	public void PayGem( uint gem )
 	{
-		if( IsGemPayable( gem ) )
-			Gem -= gem;
+		Gem -= gem;
 	}
 
 	// avatars
