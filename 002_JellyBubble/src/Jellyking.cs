@@ -851,10 +851,10 @@ public class Jellyking : MonoBehaviour
     {
         if (mi != null && mi.Type >= BaseObject.ObjectType.Bubble_J && mi.Type <= BaseObject.ObjectType.Bubble_Y)
         {
-            int bubbleStat = (int)UserDataManager.UserStat.BubbleJ;
+            int bubbleStat = STAT_BOOST_FIRE;
             int offsetIndex = (int)mi.Type - (int)BaseObject.ObjectType.Bubble_J;
 
-            // Bubble colours map to consecutive stat bits starting at UserStat.BubbleJ. Bubble_J
+            // Bubble colours map to consecutive stat bits starting at STAT_BOOST_FIRE. Bubble_J
             // keeps the base bit, and each later bubble type shifts it one bit further left. This
             // relies on the bubble enum values being contiguous and on the shifted bits matching
             // UserDataManager.UserStat values.

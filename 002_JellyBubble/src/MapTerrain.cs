@@ -1123,7 +1123,7 @@ public sealed class MapTerrain : BaseObject
       for (i = 0; i < 5; i++) {
         // User stats for bubbles start at bit 8, one per bubble; only bubbles whose stat is off
         // can appear, and None comes back when all five are set.
-        UserDataManager.UserStat userStat = (UserDataManager.UserStat)((int)UserDataManager.UserStat.BubbleJ << i);
+        UserDataManager.UserStat userStat = (UserDataManager.UserStat)(256 << i);
         if (!UserDataManager.instance.IsStatOn(userStat)) {
           _idxAvailableBubbles[idx++] = i;
         }
