@@ -269,7 +269,7 @@ namespace GooglePlayGames.BasicApi
 {
 	public enum UIStatus
 	{
-		Valid = 1,
+		Valid,
 	}
 
 	public enum DataSource
@@ -329,9 +329,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 {
 	public enum SavedGameRequestStatus
 	{
-		Success = 1,
-		AuthenticationError = -3,
-		BadInputError = -4,
+		Success,
+		AuthenticationError,
+		BadInputError,
 	}
 
 	public enum ConflictResolutionStrategy

@@ -81,13 +81,6 @@ namespace SocketIO
 			list.Add(callback);
 		}
 
-		public void Off(string ev, Action<SocketIOEvent> callback)
-		{
-			List<Action<SocketIOEvent>> list;
-			if (handlers.TryGetValue(ev, out list))
-				list.Remove(callback);
-		}
-
 		void Update()
 		{
 			while (received.Count > 0)
