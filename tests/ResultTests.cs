@@ -193,6 +193,28 @@ public class ResultTests
 	}
 
 	[Fact]
+	public void AGameOverWritesTheSavedGameThatANewInstallOnTheSameAccountOffersAndApplies()
+	{
+		StartRun();
+		string device = Runtime.DataPath, save = Path.Combine(device, "PlayGames", LoginManager.Instance.UserId, "userinfo");
+		Assert.False(File.Exists(save));
+		UserDataManager.instance.Gold = 4321;
+		GameOver(700);
+		Assert.True(Player.WaitUntil(() => File.Exists(save), 2));
+
+		string install = device + "-again";
+		Directory.CreateDirectory(install);
+		Directory.Move(Path.Combine(device, "PlayGames"), Path.Combine(install, "PlayGames"));
+		Player.Boot(install);
+		Appear("Dialog_selectData(Clone)/BtnSelectCloud");
+		Player.Exec("click BtnSelectCloud");
+		Appear("Dialog_confirm(Clone)/BtnOK");
+		Player.Exec("click Dialog_confirm(Clone)/BtnOK");
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 10));
+		Assert.Equal(4321ul, UserDataManager.instance.Gold);
+	}
+
+	[Fact]
 	public void AGoodScoreIsRankedUnderTheNicknameAndCommentAskedFor()
 	{
 		StartRun();

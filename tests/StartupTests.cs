@@ -42,4 +42,45 @@ public class StartupTests
 		Assert.False(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 10));
 		Assert.Contains("The data file is corrupted.", Player.Exec("dump UI Root/Dialog Root"));
 	}
+
+	// A script whose frame throws, once.
+	class Faulty : MonoBehaviour
+	{
+		bool thrown;
+
+		void Update()
+		{
+			if (thrown)
+				return;
+			thrown = true;
+			throw new InvalidOperationException("a fault in a frame");
+		}
+	}
+
+	[Fact]
+	public void AnExceptionInAScriptsFrameIsReportedWithANoticeWhoseOkQuits()
+	{
+		Player.Boot(NewDevice());
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
+		new GameObject("Faulty").AddComponent<Faulty>();
+
+		Assert.Contains("[weblog] crash", Player.Exec("wait 0.5"));
+		Assert.Contains("An unexpected error has occurred.", Player.Exec("dump Dialog Root"));
+		Player.Exec("click Dialog_notice(Clone)/BtnOK");
+		Assert.True(Runtime.HasQuit);
+	}
+
+	[Fact]
+	public void TheLocalPushIsScheduledAtStartAndAgainOnQuit()
+	{
+		Player.Boot(NewDevice());
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
+		var push = GameDataManager.instance.LocalPushs[0];
+		string[] expected = { DateTime.Now.AddDays(push.fireDay).ToString("yyyyMMdd") + push.fireTime.ToString("D6"), push.message };
+		Assert.Equal(expected, Devices.PushDevice.LocalPushes[push.uid.ToString()]);
+
+		Devices.PushDevice.LocalPushes.Clear();
+		Player.Exec("quit");
+		Assert.Equal(expected, Devices.PushDevice.LocalPushes[push.uid.ToString()]);
+	}
 }
