@@ -13,7 +13,7 @@ public class LobbyTests
 		return Path.Combine(Path.GetTempPath(), "jellybubble-lobby-" + Guid.NewGuid().ToString("N"));
 	}
 
-	static void ToLobby(string device)
+	internal static void ToLobby(string device)
 	{
 		Player.Boot(device);
 		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
@@ -149,6 +149,19 @@ public class LobbyTests
 		Player.Exec("click Dialog Root/Dialog_notice(Clone)/BtnOK");
 		Assert.NotNull(UserDataManager.instance.StartItem);
 		Assert.Empty(UserDataManager.instance.Inventory);
+	}
+
+	[Fact]
+	public void TheLocalPushIsScheduledAtStartAndAgainOnQuit()
+	{
+		ToLobby(NewDevice());
+		var push = GameDataManager.instance.LocalPushs[0];
+		string[] expected = { DateTime.Now.AddDays(push.fireDay).ToString("yyyyMMdd") + push.fireTime.ToString("D6"), push.message };
+		Assert.Equal(expected, Devices.PushDevice.LocalPushes[push.uid.ToString()]);
+
+		Devices.PushDevice.LocalPushes.Clear();
+		Player.Exec("quit");
+		Assert.Equal(expected, Devices.PushDevice.LocalPushes[push.uid.ToString()]);
 	}
 
 	[Fact]

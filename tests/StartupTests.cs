@@ -60,27 +60,12 @@ public class StartupTests
 	[Fact]
 	public void AnExceptionInAScriptsFrameIsReportedWithANoticeWhoseOkQuits()
 	{
-		Player.Boot(NewDevice());
-		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
+		LobbyTests.ToLobby(NewDevice());
 		new GameObject("Faulty").AddComponent<Faulty>();
 
 		Assert.Contains("[weblog] crash", Player.Exec("wait 0.5"));
 		Assert.Contains("An unexpected error has occurred.", Player.Exec("dump Dialog Root"));
 		Player.Exec("click Dialog_notice(Clone)/BtnOK");
 		Assert.True(Runtime.HasQuit);
-	}
-
-	[Fact]
-	public void TheLocalPushIsScheduledAtStartAndAgainOnQuit()
-	{
-		Player.Boot(NewDevice());
-		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 15));
-		var push = GameDataManager.instance.LocalPushs[0];
-		string[] expected = { DateTime.Now.AddDays(push.fireDay).ToString("yyyyMMdd") + push.fireTime.ToString("D6"), push.message };
-		Assert.Equal(expected, Devices.PushDevice.LocalPushes[push.uid.ToString()]);
-
-		Devices.PushDevice.LocalPushes.Clear();
-		Player.Exec("quit");
-		Assert.Equal(expected, Devices.PushDevice.LocalPushes[push.uid.ToString()]);
 	}
 }
