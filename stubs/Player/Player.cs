@@ -1,8 +1,9 @@
 // The host's part: does what the Unity player does. It registers the server and device stand-ins
 // (the billing store's catalogue holding the game's cash items), loads IntroScene with the objects that the code uses but never makes (each as a scene would hold
-// it, as soon as its class is in the build), then runs frames of fixed game time and obeys
+// it, as soon as its class is in the build), makes as each scene loads the objects it holds that the
+// jobs read (SceneLayout), then runs frames of fixed game time and obeys
 // commands, one a line, from a script file or stdin:
-//   wait SECONDS | tilt X | key NAME | dump [PATH] | scene | quit
+//   wait SECONDS | tilt X | key NAME | dump [PATH] | scene | pause | resume | quit
 //   click PATH | type PATH TEXT (PATH without spaces) | touch X Y | swipe X1 Y1 X2 Y2 (screen
 //   fractions, 0 0 at the bottom left): through the toolkits' stand-ins (ToolkitInput)
 // Debug output and dumps go to stdout. Tests use Boot, Exec and WaitUntil in process.
@@ -28,6 +29,57 @@ public static class Player
 		new[] { "FacebookManager", "FacebookManager" },
 	};
 
+	// What the scenes hold and the jobs read, made as blank objects (placeholders) when the scene
+	// loads, before its script wakes: its local place and size (a blank sprite's scale, in units),
+	// an NGUI widget's class and width, or hidden until its UI shows it.
+	class Held
+	{
+		public string Scene, Path, Widget;
+		public Vector3? Position, Scale;
+		public int Width;
+		public bool Hidden;
+	}
+
+	static readonly Held[] SceneLayout =
+	{
+		// The ground along the screen's bottom (6.4 below the camera), the pig above the jellyking.
+		new Held { Scene = "LobbyScene", Path = "Root/LobbyGround", Position = new Vector3(0f, -5.9f, 0f), Scale = new Vector3(7.2f, 1f, 1f) },
+		new Held { Scene = "LobbyScene", Path = "Root/Lobby/FlyingPig", Position = new Vector3(0f, 1f, 0f), Scale = new Vector3(2f, 2f, 1f) },
+		// The chat bar in the top bar, beside its button (chat off gives the button's width to the bar).
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl", Widget = "UIWidget", Width = 600 },
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/BtnChat", Widget = "UIWidget", Width = 80 },
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar", Widget = "UIWidget", Width = 521 },
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar/Bg", Widget = "UISprite", Width = 521 },
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar/Txt", Widget = "UILabel", Width = 521 },
+		// The gold shop's and the quiz's bars, shown when they open.
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/GoldShop", Hidden = true },
+		new Held { Scene = "LobbyScene", Path = "UI Root/ClientArea/GoldShop", Hidden = true },
+		new Held { Scene = "LobbyScene", Path = "UI Root/BottomBar/GoldShop", Hidden = true },
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/QuizMain", Hidden = true },
+		new Held { Scene = "LobbyScene", Path = "UI Root/ClientArea/QuizMain", Hidden = true },
+		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/QuizGame", Hidden = true },
+		new Held { Scene = "LobbyScene", Path = "UI Root/ClientArea/QuizGame", Hidden = true },
+		new Held { Scene = "LobbyScene", Path = "UI Root/BottomBar/QuizGame", Hidden = true },
+	};
+
+	static void HoldScene(string scene)
+	{
+		foreach (var held in SceneLayout)
+		{
+			if (held.Scene != scene)
+				continue;
+			var go = GameObject.Find(held.Path);
+			if (held.Position.HasValue)
+				go.transform.localPosition = held.Position.Value;
+			if (held.Scale.HasValue)
+				go.transform.localScale = held.Scale.Value;
+			if (held.Widget != null)
+				((UIWidget)go.AddComponent(Runtime.FindType(held.Widget))).width = held.Width;
+			if (held.Hidden)
+				go.SetActive(false);
+		}
+	}
+
 	public static int Main(string[] args)
 	{
 		Boot(null);
@@ -49,6 +101,7 @@ public static class Player
 			Assembly.Load(name);
 		Runtime.Reset();
 		StartStaticsAfresh(Assembly.Load("Assembly-CSharp"));
+		Runtime.SceneLoading = HoldScene;
 
 		Servers.TimeServer.Register();
 		Servers.RankingServer.Register();
@@ -188,6 +241,10 @@ public static class Player
 						Dump(found, 0);
 				}
 				break;
+			case "pause":
+			case "resume":
+				Runtime.Pause(words[0] == "pause");
+				break;
 			case "scene":
 				Console.Out.WriteLine(Application.loadedLevelName);
 				break;
@@ -246,13 +303,16 @@ public static class Player
 	}
 
 	// What a person would see of the object besides its place (sprites; labels' text and NGUI
-	// sprite names through the toolkits' stand-ins).
+	// sprite names through the toolkits' stand-ins), and hear: a sound started and not stopped.
 	static string Describe(GameObject go)
 	{
 		var sb = new StringBuilder(ToolkitInput.Describe(go));
 		foreach (var sr in go.transform.GetComponentsInChildren<SpriteRenderer>(true))
 			if (sr.gameObject == go && sr.sprite != null)
 				sb.Append(" sprite=" + sr.sprite.name);
+		foreach (var source in go.transform.GetComponentsInChildren<AudioSource>(true))
+			if (source.gameObject == go && source.playing)
+				sb.Append(" playing=" + source.clip.name);
 		return sb.ToString();
 	}
 

@@ -146,7 +146,7 @@ namespace UnityEngine
 	// Plays for its clip's length in the game's time.
 	public class AudioSource : Behaviour
 	{
-		bool playing;
+		internal bool playing;	// started and not stopped (the player's dump shows it)
 		float startedAt;
 
 		public AudioClip clip { get; set; }

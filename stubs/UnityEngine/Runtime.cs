@@ -10,6 +10,8 @@
 //   Pause(p)     the device sends the app to the background (true) or back (false):
 //                OnApplicationPause(p) to every script
 //   FindType(n)  a loaded type by name (scenes, the player's scene-held objects)
+//   SceneLoading called with a scene's name as it loads, before its script wakes (the player makes
+//                there the objects that the scene holds)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +25,7 @@ namespace UnityEngine
 		public static string DataPath = Environment.GetEnvironmentVariable("JELLYBUBBLE_DATA") ?? "./player-data";
 		public static bool HasQuit { get; private set; }
 		public static int FrameCount { get; private set; }
+		public static Action<string> SceneLoading;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		public static IReadOnlyList<GameObject> Objects { get { return objects; } }
@@ -113,6 +116,7 @@ namespace UnityEngine
 			levels.Clear();
 			HasQuit = false;
 			FrameCount = 0;
+			SceneLoading = null;
 			Time.Reset();
 			Input.Reset();
 			Resources.Reset();
@@ -324,6 +328,7 @@ namespace UnityEngine
 					DestroyNow(go);
 			Application.loadedLevelName = name;
 			levels.Add(name);
+			SceneLoading?.Invoke(name);
 			var scene = new GameObject(name);
 			var type = FindType(name);
 			if (type != null && typeof(Component).IsAssignableFrom(type))
