@@ -83,13 +83,27 @@ public class ChatTests
 	public void AMessageSentShowsInTheListAndTheMiniBarWithSlangMasked()
 	{
 		var miniBar = OpenChat("Jelly");
-		// The mini bar's label as wide as the scene has it (a placeholder is 100 wide).
-		miniBar.width = 600;
 
 		Player.Exec("type ChatInput you are stupid");
 
 		Assert.True(Player.WaitUntil(() => ListHas("[Jelly]: you are ******"), 2));
 		Assert.Equal("[Jelly]: you are ******", miniBar.text);
+	}
+
+	// Off gives BtnChat's width to the mini bar, on takes it back; the line is cut to the bar again.
+	[Fact]
+	public void ChatOffHidesBtnChatAndOnShowsItWithTheMiniBarsLineWhole()
+	{
+		var miniBar = StartInLobby();
+		Assert.True(Player.WaitUntil(() => miniBar.text.StartsWith("Connected"), 2));
+
+		Player.Exec("click TopBar/Lobby/BtnChatOnOff");
+		Assert.Null(Player.FindActive("ChatControl/BtnChat"));
+		string printed = Player.Exec("click TopBar/Lobby/BtnChatOnOff");
+
+		Assert.DoesNotContain("Exception", printed);
+		Assert.NotNull(Player.FindActive("ChatControl/BtnChat"));
+		Assert.Equal("Connected to channel 0001", miniBar.text);
 	}
 
 	[Fact]
@@ -120,7 +134,6 @@ public class ChatTests
 	public void ASystemMessageShowsInTheMiniBarAndTheList()
 	{
 		var miniBar = OpenChat("Jelly");
-		miniBar.width = 600;
 
 		Chat.SendSystemMessage("Congratulation Jelly! Accomplished quiz round-1");
 

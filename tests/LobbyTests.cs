@@ -68,9 +68,7 @@ public class LobbyTests
 		Assert.Equal("12,345", Label("UI Root/TopBar/Gold/Txt"));
 		Assert.Equal("67", Label("UI Root/TopBar/Gem/Txt"));
 		Assert.Equal("890m", Label("UI Root/TopBar/Lobby/Record/Txt"));
-		// Its clip is a blank placeholder, so the music shows by its playing time.
-		Player.Exec("wait 0.5");
-		Assert.True(SoundManager.instance.BGM2.time > 0f);
+		Assert.Contains("playing=BGM2", Player.Exec("dump SoundManager/BGM2"));
 
 		var jellyking = GameObject.Find("Root/Jellyking").transform;
 		float low = float.MaxValue, high = float.MinValue;
@@ -80,6 +78,23 @@ public class LobbyTests
 			return false;
 		}, 3);
 		Assert.True(high - low > 0.5f);
+	}
+
+	// The jellyking jumps from the ground to the pig by itself, also back from the avatar shop.
+	[Fact]
+	public void TheJellykingsOwnJumpsHitThePigAfterAVisitToTheShop()
+	{
+		ToLobby(NewDevice());
+		Player.Exec("click BottomBar/Lobby/BtnAvatar/BtnGo");
+		Player.Exec("wait 2");
+		Player.Exec("click TopBar/AvatarShop/BtnBack");
+		Player.Exec("wait 2");
+		float hp = PigHp();
+
+		Player.Exec("wait 2");
+
+		Assert.True(PigHp() < hp);
+		Assert.True(GameObject.Find("Root/Jellyking").transform.position.y < GameObject.Find("Root/Lobby/FlyingPig").transform.position.y);
 	}
 
 	[Fact]
@@ -135,14 +150,17 @@ public class LobbyTests
 		Assert.True(Runtime.HasQuit);
 	}
 
+	// Sent to the background, the game schedules its local pushes again; back, it reschedules them.
 	[Fact]
-	public void ComingBackAfterALocalPushGivesTheWelcomeBackItem()
+	public void PauseAndResumeScheduleThePushesAndComingBackByOneGivesTheWelcomeBackItem()
 	{
 		ToLobby(NewDevice());
-		Runtime.Pause(true);
+		string paused = Player.Exec("pause");
+		Assert.Contains("[push] removed all scheduled notifications", paused);
+		Assert.Contains("[push] scheduled 8001", paused);
 		// The reward push fired a minute ago, and the player comes back by it.
 		UserDataManager.instance.LocalPushFireDates[0] = DateTime.Now.AddMinutes(-1).ToString();
-		Runtime.Pause(false);
+		Assert.Contains("[push] scheduled 8001", Player.Exec("resume"));
 
 		Assert.True(Player.WaitUntil(() => Player.Exec("dump Dialog Root").Contains("welcome back!"), 3));
 		Player.Exec("wait 0.5");
