@@ -32,7 +32,7 @@ public static class Player
 	// What the scenes hold and the jobs read, made as blank objects (placeholders) when the scene
 	// loads, before its script wakes: its local place and size (a blank sprite's scale, in units),
 	// an NGUI widget's class and width, or hidden until its UI shows it.
-	class Held
+	class LaidOut
 	{
 		public string Scene, Path, Widget;
 		public Vector3? Position, Scale;
@@ -40,26 +40,26 @@ public static class Player
 		public bool Hidden;
 	}
 
-	static readonly Held[] SceneLayout =
+	static readonly LaidOut[] SceneLayout =
 	{
 		// The ground along the screen's bottom (6.4 below the camera), the pig above the jellyking.
-		new Held { Scene = "LobbyScene", Path = "Root/LobbyGround", Position = new Vector3(0f, -5.9f, 0f), Scale = new Vector3(7.2f, 1f, 1f) },
-		new Held { Scene = "LobbyScene", Path = "Root/Lobby/FlyingPig", Position = new Vector3(0f, 1f, 0f), Scale = new Vector3(2f, 2f, 1f) },
+		new LaidOut { Scene = "LobbyScene", Path = "Root/LobbyGround", Position = new Vector3(0f, -5.9f, 0f), Scale = new Vector3(7.2f, 1f, 1f) },
+		new LaidOut { Scene = "LobbyScene", Path = "Root/Lobby/FlyingPig", Position = new Vector3(0f, 1f, 0f), Scale = new Vector3(2f, 2f, 1f) },
 		// The chat bar in the top bar, beside its button (chat off gives the button's width to the bar).
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl", Widget = "UIWidget", Width = 600 },
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/BtnChat", Widget = "UIWidget", Width = 80 },
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar", Widget = "UIWidget", Width = 521 },
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar/Bg", Widget = "UISprite", Width = 521 },
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar/Txt", Widget = "UILabel", Width = 521 },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl", Widget = "UIWidget", Width = 600 },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/BtnChat", Widget = "UIWidget", Width = 80 },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar", Widget = "UIWidget", Width = 521 },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar/Bg", Widget = "UISprite", Width = 521 },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl/MiniChatBar/Txt", Widget = "UILabel", Width = 521 },
 		// The gold shop's and the quiz's bars, shown when they open.
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/GoldShop", Hidden = true },
-		new Held { Scene = "LobbyScene", Path = "UI Root/ClientArea/GoldShop", Hidden = true },
-		new Held { Scene = "LobbyScene", Path = "UI Root/BottomBar/GoldShop", Hidden = true },
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/QuizMain", Hidden = true },
-		new Held { Scene = "LobbyScene", Path = "UI Root/ClientArea/QuizMain", Hidden = true },
-		new Held { Scene = "LobbyScene", Path = "UI Root/TopBar/QuizGame", Hidden = true },
-		new Held { Scene = "LobbyScene", Path = "UI Root/ClientArea/QuizGame", Hidden = true },
-		new Held { Scene = "LobbyScene", Path = "UI Root/BottomBar/QuizGame", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/GoldShop", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/ClientArea/GoldShop", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/BottomBar/GoldShop", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/QuizMain", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/ClientArea/QuizMain", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/QuizGame", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/ClientArea/QuizGame", Hidden = true },
+		new LaidOut { Scene = "LobbyScene", Path = "UI Root/BottomBar/QuizGame", Hidden = true },
 	};
 
 	static void HoldScene(string scene)
