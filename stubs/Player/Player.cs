@@ -312,7 +312,7 @@ public static class Player
 				sb.Append(" sprite=" + sr.sprite.name);
 		foreach (var source in go.transform.GetComponentsInChildren<AudioSource>(true))
 			if (source.gameObject == go && source.playing)
-				sb.Append(" playing=" + source.clip.name);
+				sb.Append(" playing=" + source.clip?.name);
 		return sb.ToString();
 	}
 
