@@ -206,7 +206,6 @@ public class ResultTests
 		Assert.True(Player.WaitUntil(() => JellyBubble.JJChatManager.Instance.ChatList.Exists(c => c.Msg.Contains("New High Record! 70,000m by Bob")), 2));
 	}
 
-	// Anywhere in stage 1 (stage_length and the rainbow section: 11,280 m).
 	[Fact]
 	public void AGameOverWritesTheSavedGameThatANewInstallOnTheSameAccountOffersAndApplies()
 	{
@@ -229,6 +228,7 @@ public class ResultTests
 		Assert.Equal(4321ul, UserDataManager.instance.Gold);
 	}
 
+	// Anywhere in stage 1 (stage_length and the rainbow section: 11,280 m).
 	[Fact]
 	public void AGoodScoreIsRankedUnderTheNicknameAndCommentAskedFor()
 	{
