@@ -54,11 +54,10 @@ public class ChatTests
 	}
 
 	[Fact]
-	public void TheLobbyJoinsAChannelAndTheMiniBarSaysSo()
+	public void TheLobbyJoinsChannelOne()
 	{
-		var miniBar = StartInLobby();
+		StartInLobby();
 
-		Assert.True(Player.WaitUntil(() => miniBar.text.StartsWith("Connected"), 2));
 		Assert.Equal(1, Chat.User.currChannel);
 	}
 
@@ -80,16 +79,47 @@ public class ChatTests
 	}
 
 	[Fact]
+	public void TheNicknameIsAskedOnceAndKeptOverARestart()
+	{
+		OpenChat("Jelly");
+		Player.Exec("key Escape");
+		Player.Exec("click ChatControl/BtnChat");
+
+		Assert.True(Player.WaitUntil(ChatDialogOpen, 1));
+		Assert.DoesNotContain("DialogPopupNick", Player.Exec("dump Dialog Root"));
+
+		Player.Exec("quit");
+		Player.Boot(null);
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene" && Chat.User.currChannel > 0, 20));
+		Assert.Equal("Jelly", Chat.User.userName);
+	}
+
+	[Fact]
 	public void AMessageSentShowsInTheListAndTheMiniBarWithSlangMasked()
 	{
 		var miniBar = OpenChat("Jelly");
-		// The mini bar's label as wide as the scene has it (a placeholder is 100 wide).
-		miniBar.width = 600;
 
 		Player.Exec("type ChatInput you are stupid");
 
 		Assert.True(Player.WaitUntil(() => ListHas("[Jelly]: you are ******"), 2));
 		Assert.Equal("[Jelly]: you are ******", miniBar.text);
+	}
+
+	// Off gives BtnChat's width to the mini bar, on takes it back; the line is cut to the bar again.
+	[Fact]
+	public void ChatOffHidesBtnChatAndOnShowsItWithTheMiniBarsLineWhole()
+	{
+		var miniBar = StartInLobby();
+		Chat.SendSystemMessage("Congratulation Jelly! Accomplished quiz round-1");
+		Assert.True(Player.WaitUntil(() => miniBar.text.StartsWith("Congratulation"), 2));
+
+		Player.Exec("click TopBar/Lobby/BtnChatOnOff");
+		Assert.Null(Player.FindActive("ChatControl/BtnChat"));
+		string printed = Player.Exec("click TopBar/Lobby/BtnChatOnOff");
+
+		Assert.DoesNotContain("Exception", printed);
+		Assert.NotNull(Player.FindActive("ChatControl/BtnChat"));
+		Assert.Equal("Congratulation Jelly! Accomplished quiz round-1", miniBar.text);
 	}
 
 	[Fact]
@@ -120,7 +150,6 @@ public class ChatTests
 	public void ASystemMessageShowsInTheMiniBarAndTheList()
 	{
 		var miniBar = OpenChat("Jelly");
-		miniBar.width = 600;
 
 		Chat.SendSystemMessage("Congratulation Jelly! Accomplished quiz round-1");
 

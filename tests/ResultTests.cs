@@ -179,6 +179,20 @@ public class ResultTests
 	}
 
 	[Fact]
+	public void SharingANewRecordOnTwitterPostsThePictureAndPaysTheReward()
+	{
+		StartRun();
+		GameOver(5000);
+		WaitResult();
+		Appear("Dialog_share(Clone)");
+		ulong gold = UserDataManager.instance.Gold;
+
+		Assert.Contains("[twitter] posted \"I reached 5000m!\" with the picture", Player.Exec("click BtnShareTwitter"));
+		Assert.Equal(gold + 50000, UserDataManager.instance.Gold);
+		Assert.Contains("Reward! [ffc81f]50,000Golds[-]", Player.Exec("dump UI Root/Dialog Root"));
+	}
+
+	[Fact]
 	public void ANewBestAboveTheMarkIsAnnouncedInTheChatWhenTheResultCloses()
 	{
 		StartRun();
@@ -193,11 +207,34 @@ public class ResultTests
 	}
 
 	[Fact]
+	public void AGameOverWritesTheSavedGameThatANewInstallOnTheSameAccountOffersAndApplies()
+	{
+		StartRun();
+		string device = Runtime.DataPath, save = Path.Combine(device, "PlayGames", LoginManager.Instance.UserId, "userinfo");
+		Assert.False(File.Exists(save));
+		UserDataManager.instance.Gold = 4321;
+		GameOver(700);
+		Assert.True(Player.WaitUntil(() => File.Exists(save), 2));
+
+		string install = device + "-again";
+		Directory.CreateDirectory(install);
+		Directory.Move(Path.Combine(device, "PlayGames"), Path.Combine(install, "PlayGames"));
+		Player.Boot(install);
+		Appear("Dialog_selectData(Clone)/BtnSelectCloud");
+		Player.Exec("click BtnSelectCloud");
+		Appear("Dialog_confirm(Clone)/BtnOK");
+		Player.Exec("click Dialog_confirm(Clone)/BtnOK");
+		Assert.True(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 10));
+		Assert.Equal(4321ul, UserDataManager.instance.Gold);
+	}
+
+	// Anywhere in stage 1 (stage_length and the rainbow section: 11,280 m).
+	[Fact]
 	public void AGoodScoreIsRankedUnderTheNicknameAndCommentAskedFor()
 	{
 		StartRun();
 		Player.Exec("wait 8");
-		GameOver(2000);
+		GameOver(8317);
 		WaitResult();
 
 		Player.Exec("type InputName Bob");
@@ -209,8 +246,25 @@ public class ResultTests
 		var ranking = RankingManager.Instance;
 		Assert.True(Player.WaitUntil(() => ranking.MyRank.rank == 1, 2));
 		Assert.Equal("Bob", ranking.MyRank.nickName);
-		Assert.Equal(2000u, ranking.MyRank.score);
+		Assert.Equal(8317u, ranking.MyRank.score);
 		Assert.Equal("Hello", ranking.MyRank.comment);
+	}
+
+	[Fact]
+	public void ARankedScoreIsListedAfterARestartAndOnAnotherDevice()
+	{
+		StartRun();
+		bool sent = false;
+		RankingManager.Instance.SetMyScore(new IRankData("Bob", 3000, false, null), "shop.costumenone", "hi", (succ, _) => sent = succ);
+		Assert.True(Player.WaitUntil(() => sent, 2));
+
+		Player.Exec("quit");
+		Player.Boot(null);
+		Assert.True(Player.WaitUntil(() => RankingManager.Instance.MyRank.rank == 1, 20));
+		Assert.Equal(3000u, RankingManager.Instance.MyRank.score);
+
+		StartRun();
+		Assert.True(Player.WaitUntil(() => RankingManager.Instance.TopRanks.Exists(r => r.nickName == "Bob"), 2));
 	}
 
 	[Fact]

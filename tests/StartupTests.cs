@@ -42,4 +42,30 @@ public class StartupTests
 		Assert.False(Player.WaitUntil(() => Application.loadedLevelName == "LobbyScene", 10));
 		Assert.Contains("The data file is corrupted.", Player.Exec("dump UI Root/Dialog Root"));
 	}
+
+	// A script whose frame throws, once.
+	class Faulty : MonoBehaviour
+	{
+		bool thrown;
+
+		void Update()
+		{
+			if (thrown)
+				return;
+			thrown = true;
+			throw new InvalidOperationException("a fault in a frame");
+		}
+	}
+
+	[Fact]
+	public void AnExceptionInAScriptsFrameIsReportedWithANoticeWhoseOkQuits()
+	{
+		LobbyTests.ToLobby(NewDevice());
+		new GameObject("Faulty").AddComponent<Faulty>();
+
+		Assert.Contains("[weblog] crash", Player.Exec("wait 0.5"));
+		Assert.Contains("An unexpected error has occurred.", Player.Exec("dump Dialog Root"));
+		Player.Exec("click Dialog_notice(Clone)/BtnOK");
+		Assert.True(Runtime.HasQuit);
+	}
 }

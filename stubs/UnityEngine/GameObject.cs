@@ -128,10 +128,6 @@ namespace UnityEngine
 				Runtime.Register(go);
 			if (parent != null)
 				go.transform.SetParent(parent, false);
-			var path = name;
-			for (var t = parent; t != null; t = t.parent)
-				path = t.name + "/" + path;
-			Held.Apply(go, path);
 			return go;
 		}
 

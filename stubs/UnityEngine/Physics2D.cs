@@ -1,7 +1,7 @@
 // Stands in for the Unity engine's 2D physics: colliders with bounds from the object's position,
-// scale and blank art's size (Held), Rigidbody2D rotation, and Physics2D.Raycast against the colliders' bounds. No simulation
-// runs (nothing falls or collides on its own). Objects carry no engine layer here, so a raycast's
-// layer mask selects nothing out.
+// scale and blank art's size (as renderers), Rigidbody2D rotation, and Physics2D.Raycast against
+// the colliders' bounds. No simulation runs (nothing falls or collides on its own). Objects carry
+// no engine layer here, so a raycast's layer mask selects nothing out.
 using System;
 
 namespace UnityEngine

@@ -1,8 +1,8 @@
 // Stands in for the Unity engine's drawing, animation and sound components. Nothing is drawn or
-// heard: Renderer bounds come from the object's position, scale and blank art's size (Held), the
-// Camera is orthographic and maps viewport, screen and world by its position and
-// orthographicSize, Animator keeps its integer parameters, AudioSource its clip and play state, GUI
-// draws nothing.
+// heard: Renderer bounds come from the object's position, scale and blank art's size (one unit
+// square but where the player gives the size its prefab or scene holds), the Camera is
+// orthographic and maps viewport, screen and world by its position and orthographicSize, Animator
+// keeps its integer parameters, AudioSource its clip and play state, GUI draws nothing.
 using System;
 using System.Collections.Generic;
 
@@ -147,7 +147,7 @@ namespace UnityEngine
 	// Plays for its clip's length in the game's time.
 	public class AudioSource : Behaviour
 	{
-		bool playing;
+		internal bool playing;	// started and not stopped (the player's dump shows it)
 		float startedAt;
 
 		public AudioClip clip { get; set; }

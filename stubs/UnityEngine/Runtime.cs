@@ -10,6 +10,10 @@
 //   Pause(p)     the device sends the app to the background (true) or back (false):
 //                OnApplicationPause(p) to every script
 //   FindType(n)  a loaded type by name (scenes, the player's scene-held objects)
+//   SceneLoading called with a scene's name as it loads, before its script wakes (the player makes
+//                there the objects that the scene holds)
+//   PrefabLoading called with a Resources path and the blank prefab Resources.Load makes for it
+//                (the player gives it there the size of the art that the prefab holds)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +27,8 @@ namespace UnityEngine
 		public static string DataPath = Environment.GetEnvironmentVariable("JELLYBUBBLE_DATA") ?? "./player-data";
 		public static bool HasQuit { get; private set; }
 		public static int FrameCount { get; private set; }
+		public static Action<string> SceneLoading;
+		public static Action<string, GameObject> PrefabLoading;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		public static IReadOnlyList<GameObject> Objects { get { return objects; } }
@@ -113,6 +119,8 @@ namespace UnityEngine
 			levels.Clear();
 			HasQuit = false;
 			FrameCount = 0;
+			SceneLoading = null;
+			PrefabLoading = null;
 			Time.Reset();
 			Input.Reset();
 			Resources.Reset();
@@ -324,6 +332,7 @@ namespace UnityEngine
 					DestroyNow(go);
 			Application.loadedLevelName = name;
 			levels.Add(name);
+			SceneLoading?.Invoke(name);
 			var scene = new GameObject(name);
 			var type = FindType(name);
 			if (type != null && typeof(Component).IsAssignableFrom(type))
