@@ -351,8 +351,8 @@ public class UserDataManager : ScriptableObject
 	}
 
 	/// <summary>
-	/// Called when the run has taken its start item (the others than life were applied by
-	/// Jellyking).
+	/// Called when the run has taken its start item (Jellyking applies the others; the life item
+	/// counted in Reset).
 	/// </summary>
 	public void ResetStartItem()
 	{

@@ -1,7 +1,7 @@
 // The host's part: does what the Unity player does. It registers the server and device stand-ins
 // (the billing store's catalogue holding the game's cash items), loads IntroScene with the objects that the code uses but never makes (each as a scene would hold
 // it, as soon as its class is in the build), makes as each scene loads the objects it holds that the
-// jobs read (SceneLayout, which holds the prefabs' art sizes too), then runs frames of fixed game time and obeys
+// jobs read (SceneLayout; the prefabs' art sizes too), then runs frames of fixed game time and obeys
 // commands, one a line, from a script file or stdin:
 //   wait SECONDS | tilt X | key NAME | dump [PATH] | scene | pause | resume | quit
 //   click PATH | type PATH TEXT (PATH without spaces) | touch X Y | swipe X1 Y1 X2 Y2 (screen
