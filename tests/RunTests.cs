@@ -107,6 +107,18 @@ public class RunTests
 		get { return Map.RectClient.Bottom(); }
 	}
 
+	// The least and the most a value reaches over seconds of the run.
+	static (float low, float high) Extent(Func<float> value, float seconds)
+	{
+		float low = float.MaxValue, high = float.MinValue;
+		Player.WaitUntil(() => {
+			low = Math.Min(low, value());
+			high = Math.Max(high, value());
+			return false;
+		}, seconds);
+		return (low, high);
+	}
+
 	static float Hp(int slot)
 	{
 		return GameObject.Find("TopBar/Jellyking/PlayInfo/HPBar/HP" + slot + "/Life").GetComponent<UISprite>().fillAmount;
@@ -146,12 +158,7 @@ public class RunTests
 		// With no tilt it lands on the start blocks each time (the rest of the map emptied) and
 		// jumps on, in the screen.
 		EmptyMap();
-		float low = float.MaxValue, high = float.MinValue;
-		Player.WaitUntil(() => {
-			low = Math.Min(low, hero.transform.position.y);
-			high = Math.Max(high, hero.transform.position.y);
-			return false;
-		}, 5);
+		var (low, high) = Extent(() => hero.transform.position.y, 5);
 		Assert.True(hero.IsPlaying());
 		Assert.InRange(low, Bottom, Bottom + 4f);
 		Assert.True(high > low + 3f);
@@ -284,12 +291,7 @@ public class RunTests
 						ghost = (MapEnemy)child;
 
 		Transform at = ghost.Object.transform;
-		float left = float.MaxValue, right = float.MinValue;
-		Player.WaitUntil(() => {
-			left = Math.Min(left, at.localPosition.x);
-			right = Math.Max(right, at.localPosition.x);
-			return false;
-		}, 1.5f);
+		var (left, right) = Extent(() => at.localPosition.x, 1.5f);
 		float room = JellyBubble.Util.GetObjectBound(at.parent.gameObject).size.x - JellyBubble.Util.GetObjectBound(ghost.Object).size.x;
 		Assert.True(room > 0f);
 		Assert.InRange(right - left, room - 0.05f, room + 0.05f);
@@ -307,12 +309,7 @@ public class RunTests
 		float top = JellyBubble.Util.GetObjectBound(block.Object).max.y;
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y > top + 1f, 2));
 		Assert.True(Player.WaitUntil(() => hero.transform.position.y < top + 1f, 2));
-		float lowest = float.MaxValue;
-		Player.WaitUntil(() => {
-			lowest = Math.Min(lowest, hero.transform.position.y);
-			return false;
-		}, 2);
-		Assert.InRange(lowest, top, top + 0.7f);
+		Assert.InRange(Extent(() => hero.transform.position.y, 2).low, top, top + 0.7f);
 
 		block.RemoveBlock(false);
 		MapBlock fragile = Place<MapBlock>(BaseObject.ObjectType.BlockFragile1, at);
