@@ -85,6 +85,14 @@ public class LobbyTests
 	public void TheJellykingsOwnJumpsHitThePigAfterAVisitToTheShop()
 	{
 		ToLobby(NewDevice());
+		// The shop opens while the jellyking falls, well below its peak.
+		Transform jellyking = GameObject.Find("Root/Jellyking").transform;
+		float y = jellyking.position.y;
+		Assert.True(Player.WaitUntil(() => {
+			bool falling = jellyking.position.y < y && jellyking.position.y < -3f;
+			y = jellyking.position.y;
+			return falling;
+		}, 10));
 		Player.Exec("click BottomBar/Lobby/BtnAvatar/BtnGo");
 		Player.Exec("wait 2");
 		Player.Exec("click TopBar/AvatarShop/BtnBack");

@@ -49,8 +49,9 @@ public static class Player
 
 	static readonly LaidOut[] SceneLayout =
 	{
-		// The ground along the screen's bottom (6.4 below the camera), the pig above the jellyking.
-		new LaidOut { Scene = "LobbyScene", Path = "Root/LobbyGround", Position = new Vector3(0f, -5.9f, 0f), Scale = new Vector3(7.2f, 1f, 1f) },
+		// The ground, its top 1 above the screen's bottom (6.4 below the camera), 8 deep to catch a
+		// jellyking that a shop's return puts back on it mid-fall; the pig above the jellyking.
+		new LaidOut { Scene = "LobbyScene", Path = "Root/LobbyGround", Position = new Vector3(0f, -9.4f, 0f), Scale = new Vector3(7.2f, 8f, 1f) },
 		new LaidOut { Scene = "LobbyScene", Path = "Root/Lobby/FlyingPig", Position = new Vector3(0f, 1f, 0f), Scale = new Vector3(2f, 2f, 1f) },
 		// The chat bar in the top bar, beside its button (chat off gives the button's width to the bar).
 		new LaidOut { Scene = "LobbyScene", Path = "UI Root/TopBar/ChatControl", Widget = "UIWidget", Width = 600 },
