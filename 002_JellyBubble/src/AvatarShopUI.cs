@@ -697,7 +697,7 @@ public class AvatarShopUI : MonoBehaviour
         int widTxt = (int)(Mathf.Ceil(_conditionTxt.printedSize.x * ratioTxt));
 
         int widthBg = widTxt + widIcon + 21;
-        _conditionWdg.width = widthBg * 4;
+        _conditionWdg.width = widthBg;
 
         int offsetX;
         _tmpPos.Set(_conditionIcon.transform.localPosition);
