@@ -672,7 +672,7 @@ public class MapItem : BaseObject
 	/// </summary>
 	public void OnMagnet(Transform target)
 	{
-		if(!_ai.IsPlayAnimation())
+		if(_ai == null || !_ai.IsPlayAnimation())
 		{
 			iTween.Stop (Object);
 			_posMove [0].Set (Object.transform.position);
@@ -692,9 +692,11 @@ public class MapItem : BaseObject
 		if (Object != null) {
 			iTween.Stop (Object);
 
-			_ai.StopMagnetEffect ();
+			if (_ai != null) {
+				_ai.StopMagnetEffect ();
+			}
 
-			if(!_ai.IsPlayAnimation())
+			if(_ai == null || !_ai.IsPlayAnimation())
 			{
 				_posMove [0].Set (Object.transform.localPosition);
 				_posMove [2].Set (posEnd);
