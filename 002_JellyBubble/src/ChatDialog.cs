@@ -171,6 +171,9 @@ public class ChatDialog : MonoBehaviour
 
 	void OnDestroy()
 	{
+		if( JJChatManager.isAlive && JJChatManager.Instance.ChatDlgHandler != null && JJChatManager.Instance.ChatDlgHandler.Target == (object)this )
+			JJChatManager.Instance.ChatDlgHandler = null;
+
 		if( _dynamicChatItem != null && _dynamicChatItem.gameObject != null )
 			Destroy( _dynamicChatItem.gameObject );
 	}
