@@ -211,10 +211,11 @@ public class ChatMiniBar : MonoBehaviour {
 			// Truncation starts only when fewer than two font sizes of width are spare. That keeps
 			// room for the trailing "...".
 			if (_miniChatTxt.printedSize.x + fontSize * 2 > _miniChatTxt.localSize.x) {
-				// The first guess is one character per font size. For example, a width of 300 with
-				// font size 20 gives 15 characters.
-				int num = (int)((float)_miniChatTxt.localSize.x / fontSize);
+				// The first guess is one character per font size, at most the text's length. For
+				// example, a width of 300 with font size 20 gives 15 characters.
+				int num = Mathf.Min((int)((float)_miniChatTxt.localSize.x / fontSize), orgStr.Length);
 				bool bFitted = false;
+				bool bShrunk = false;
 
 				do {
 					retStr = orgStr.Substring(0, num);
@@ -224,9 +225,9 @@ public class ChatMiniBar : MonoBehaviour {
 					
 					// The loop grows the cut while more than two font sizes are spare and shrinks
 					// it while less than one is spare. It stops when the spare width is between
-					// one and two font sizes.
+					// one and two font sizes, or at least one font size once it has shrunk.
 					if (printedWidth + fontSize < _miniChatTxt.localSize.x ) {
-						if (printedWidth + (fontSize * 2)	 < _miniChatTxt.localSize.x ) {
+						if (!bShrunk && printedWidth + (fontSize * 2)	 < _miniChatTxt.localSize.x ) {
 							++num;
 							continue;
 						}
@@ -234,6 +235,7 @@ public class ChatMiniBar : MonoBehaviour {
 					
 					if ( printedWidth + fontSize > _miniChatTxt.localSize.x) {
 						--num;
+						bShrunk = true;
 					}
 					else {
 						bFitted = true;

@@ -353,6 +353,11 @@ namespace UnityEngine
 			return a < b ? a : b;
 		}
 
+		public static int Min(int a, int b)
+		{
+			return a < b ? a : b;
+		}
+
 		public static float Pow(float f, float p)
 		{
 			return (float)Math.Pow(f, p);
