@@ -139,7 +139,7 @@ public class CircularObjectPool<_QueueData> : CircularQueue<_QueueData> where _Q
 	public void PushBack(_QueueData data)
 	{
 		// A returned item that does not fit is destroyed rather than kept.
-		if ( Size() == _maxQueueData ) {
+		if ( Full() ) {
 			GameObject.Destroy(data.Object);
 			return;
 		}
