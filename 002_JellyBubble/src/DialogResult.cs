@@ -917,7 +917,7 @@ public class DialogResult : MonoBehaviour {
 		// Step is about 1/120 of the gold, with a floor of 1.
 		ulong incGold = (ulong)(_gainGold / 120.0f + 0.5f);
 		if ( incGold < 1 ) incGold = 1;
-		if ( _elapedBar != null && !_elapedBar.activeSelf ) _elapedBar.SetActive( true );
+		if ( _goldBar != null && !_goldBar.activeSelf ) _goldBar.SetActive( true );
 		
 		ulong procGold = 0;
 		strGold = "0";
@@ -927,6 +927,8 @@ public class DialogResult : MonoBehaviour {
 			if ( procGold > _gainGold ) procGold = _gainGold;
 			strGold = string.Format( "{0:#,###}", procGold );
 			_gold.text = strGold;
+
+			yield return null;
 		}
 		SetGolds();
 
@@ -978,10 +980,11 @@ public class DialogResult : MonoBehaviour {
 		string					strMessage = string.Format(StringTable.Get("str.msg.share.facebook"), _gainScore);
 		string					strPictureURL = StringTable.Get("str.url.link.common");
 		if ( !string.IsNullOrEmpty( strTitle ) && !string.IsNullOrEmpty( strCaption ) && !string.IsNullOrEmpty( strMessage ) && !string.IsNullOrEmpty( strPictureURL ) ) {
-            // PopDialog at the end runs on success and failure alike and releases the lock pushed
+            // PopDialog at the start runs on success and failure alike and releases the lock pushed
             // below.
             FacebookManager.instance.OnFeedResult = (succ) =>
             {
+                UserDataManager.instance.PopDialog();
                     if (succ)
                     {
                         SSUnityGameLib.SSUnityGameWebLog.Log("share_sns", "platform", "Facebook", "gold", UserDataManager.instance.userEnc.Gold.ToString(), "diamond", UserDataManager.instance.userEnc.Gem.ToString());
@@ -997,7 +1000,6 @@ public class DialogResult : MonoBehaviour {
 
                         SetGolds();
                     }
-                UserDataManager.instance.PopDialog();
             };
             // Lock it until share is succeeded.
 			UserDataManager.instance.PushDialog(_lockFacebook);
