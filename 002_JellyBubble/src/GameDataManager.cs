@@ -1247,6 +1247,7 @@ public class GameDataManager : ScriptableObject
 			}
 		}
 		
+		_filteredCashItems.Clear();
 		List<MsgCashItem> arrCurrCashItem = _gameData.cashItem;
 		foreach( MsgCashItem cashItem in arrCurrCashItem )
 		{
