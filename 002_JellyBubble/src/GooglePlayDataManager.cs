@@ -178,6 +178,8 @@ public class GooglePlayDataManager : MonoBehaviour
 
         }
 
+        _isSaving = true;
+
         if ((mCurrentGameMetaData == null) || !mCurrentGameMetaData.IsOpen) {
 
             Debug.Log ("(cloud) mCurrentGameMetaData is null or not opened, trying read them");
@@ -197,9 +199,6 @@ public class GooglePlayDataManager : MonoBehaviour
             }
 
         }
-
-        // The flag is cleared as soon as CommitUpdate is issued, before mWriteCallback reports.
-        _isSaving = true;
 
         if ((mCurrentGameMetaData != null) && mCurrentGameMetaData.IsOpen) {
 
@@ -227,6 +226,7 @@ public class GooglePlayDataManager : MonoBehaviour
             Debug.Log ("(cloud) mCurrentGameMetaData is null");
         }
 
+        // The flag is cleared as soon as CommitUpdate is issued, before mWriteCallback reports.
         _isSaving = false;
 
         yield break;
