@@ -359,8 +359,8 @@ public class ItemAI : MonoBehaviour
         {
             double ratio;
             float move = Self.PosMove[1].y - Self.PosMove[2].y;
-            // With the last argument true the ratio is expected to count down and reach -1 at the
-            // end of the interval, so the linear branch below scales by 1 + ratio.
+            // With the last argument true the ratio rises from -1 toward 0, so the linear branch
+            // below scales by 1 + ratio, a fall that speeds up; -1 again marks the interval's end.
             ratio = JellyBubble.Util.GetInterpRatio( _tmStart, _durationDown / cnt, true );
             // Past the timed descent the item keeps falling by a fixed free-fall step each frame
             // until it reaches the floor height in PosMove[2].
@@ -382,7 +382,7 @@ public class ItemAI : MonoBehaviour
                 }
                 
                 transform.localPosition = _tmpPos.Vec;
-                if (IsStatOn(MoveStat.BounceMotion))
+                if (IsStatOn(MoveStat.GoingDown) == false && IsStatOn(MoveStat.BounceMotion))
                 {
                     // Each landing re-arms GoingUp with a peak a quarter of the previous drop
                     // height, for at most three extra bounces; BounceMotion stays on afterwards so
@@ -405,7 +405,7 @@ public class ItemAI : MonoBehaviour
 
                 // Only a drop started with noBounce reports EndDrop here; a bouncing drop stays in
                 // Drop and keeps drifting.
-                if (IsStatOn(MoveStat.BounceMotion) == false)
+                if (IsStatOn(MoveStat.GoingDown) == false && IsStatOn(MoveStat.BounceMotion) == false)
                 {
                     RemoveStat(MoveStat.Drop);
 
