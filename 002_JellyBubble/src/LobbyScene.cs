@@ -1212,10 +1212,13 @@ public class LobbyScene : BaseScene
     /// </summary>
     private void CreateGold(int dec)
     {
-        int numGold = UnityEngine.Random.Range(_minDropCoin, _maxDropCoin + 1);
+        int numGold = dec;
 
         for (int i = 0; i < numGold; ++i)
         {
+            // A coin past the queue's room would overwrite a queued one, which then never pops.
+            if (_coinQueue.Full())
+                break;
             CreateGoldItem(BaseObject.ObjectType.Gold);
 
             if (null != SoundManager.instance)
