@@ -345,14 +345,22 @@ public class LoginManager : MonoBehaviourSingleton<LoginManager>
                 }
 
                 Time.timeScale = 0;
-                // Invoke runs on unscaled time, so it still fires after timeScale is set to 0.
-                Invoke("ApplicationQuit", 3f);
+                // The wait uses real time, so it still completes after timeScale is set to 0.
+                StartCoroutine(_QuitAfterRealtime(3f));
             }
         }
     }
 
     void ApplicationQuit()
     {
+        Application.Quit();
+    }
+
+    private IEnumerator _QuitAfterRealtime(float seconds)
+    {
+        var end = Time.realtimeSinceStartup + seconds;
+        while (Time.realtimeSinceStartup < end)
+            yield return null;
         Application.Quit();
     }
 
