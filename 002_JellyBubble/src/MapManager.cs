@@ -369,7 +369,7 @@ public class MapManager : MonoBehaviour
             if (AssocFloor2Terrain.TryGetValue(key, out terrain))
             {
                 // The replacement takes the old key and centre so the layout stays in place. The
-                // recycled bonus terrain still gets SetFever after being returned to the pool.
+                // replacement section gets SetFever once it is inserted.
                 float centerOld = terrain.BBox.Center().y;
                 ReleaseChildren(terrain.Children);
                 AssocFloor2Terrain.Remove(key);
@@ -381,9 +381,9 @@ public class MapManager : MonoBehaviour
                 {
 					newmapTerrain.OnGenerateNormal(RectClient, UserDataManager.instance.CurrentStage - 1, _gridSize, _lastBlockAlt, BaseObject.ObjectType.None, BaseObject.ObjectType.None);
 					InsertNewTerrain(newmapTerrain, key, centerOld);
+					newmapTerrain.SetFever(_gridSize);
                 }
 
-				terrain.SetFever(_gridSize);
             }
         }
     }
@@ -732,14 +732,15 @@ public class MapManager : MonoBehaviour
                 // can still be hit.
                 if (ObjByIdx.Value.BBox.IsIntersect(RectClient) || ObjByIdx.Value.BBox.Top() < RectClient.Bottom())
                 {
+                    bFoundSet = false;
                     if (ObjByIdx.Value.GetType() == typeof(MapTerrain))
                     {
                         MapTerrain mapObject = ObjByIdx.Value as MapTerrain;
                         if (mapObject.SpatialSets.size > 0)
                         {
                             HittestSpatialSet(mapObject, layerMask, queryBBox, ref hitObjsEx);
-                            // bFoundSet is never reset inside the loop. Once any section uses
-                            // spatial sets, the sections after it skip the plain child search.
+                            // bFoundSet is reset for each section, so only a section that uses
+                            // spatial sets skips its own plain child search.
                             bFoundSet = true;
                         }
                     }
