@@ -69,7 +69,7 @@ public sealed class MapTerrain : BaseObject
   public MapTerrain() {
     _tmpVec = new Vector3f[] {new Vector3f(), new Vector3f(), new Vector3f()};
     _tmpRect = new Rectanglef[] {new Rectanglef(), new Rectanglef()};
-    _addItems = new BaseObject.ObjectType[7];
+    _addItems = new BaseObject.ObjectType[8];
     _idxAvailableBubbles = new int[5];
     _itemBonusRate = new float[3];
     _gridIndices = new BetterList<int>();
@@ -276,8 +276,8 @@ public sealed class MapTerrain : BaseObject
         for (i = 0; i < itemRate.Length; i++) {
           rand = UnityEngine.Random.Range(0f, 1f);
           if (itemRate[i] > eps && rand < itemRate[i]) {
-            // Item types are consecutive from 40 in the same order as itemRate; _addItems holds 7
-            // slots, one pet plus up to 7 rolled items could exceed it when typeInit is set.
+            // Item types are consecutive from 40 in the same order as itemRate; _addItems holds 8
+            // slots, enough for one pet plus all 7 rolled items when typeInit is set.
             _addItems[j++] = (BaseObject.ObjectType)(40 + i);
           }
         }
@@ -446,6 +446,9 @@ public sealed class MapTerrain : BaseObject
          */
         float rateDifficulty = 0f, ctrlRand = 0f;
         Protocol.MsgStage msgStage = GameDataManager.instance.GetStageByIndex((int)idxStage);
+        if (msgStage == null) {
+          msgStage = GameDataManager.instance.GetLastStage();
+        }
         List<Protocol.MsgSectionDifficulty> goldSectionDifficulty = GameDataManager.instance.GetGoldSectionDifficulty();
         Protocol.SectionDifficultyType typeDifficulty = Protocol.SectionDifficultyType.S_Gold_Normal;
 
@@ -523,9 +526,13 @@ public sealed class MapTerrain : BaseObject
           rand = (int)((BBox.Width() - objW) / _gridSize + 0.5f);
           posPrev.y = colPerSecion / 2f + BBox.Bottom();
           do {
+            float prevY = posPrev.y;
             initY = posPrev.y + colPerSecion;
             initX = (_gridSize / 2f) + BBox.Left() + (UnityEngine.Random.Range(0, rand) * _gridSize);
             BuildTemplateItems(smgSectionLine, z, colPerSecion, _gridSize, initY, initX, posPrev, typeInit, typeLast);
+            if (posPrev.y <= prevY) {
+              break;
+            }
           } while (posPrev.y < BBox.Top());
         } else {
           // Vertical offset in whole rows that centres the pattern, rounded to nearest.
