@@ -103,9 +103,9 @@ namespace PetUtil
                 if (lastIndex < 0)
                     lastIndex = _maxQueueData - 1;
 
-                // This slot stores the caller's reference, not a copy. Later edits to that object
-                // change the queued entry.
-                _container[lastIndex] = data;
+                // The caller's values are copied into the existing slot object, so later edits to
+                // the caller's object do not change the queued entry.
+                _iTypeUtil.SetFrom(_container[lastIndex], data);
                 return;
             }
             else
