@@ -619,9 +619,9 @@ public class QuizGameUI : MonoBehaviour
             }
         }
 
-        // Success needs every one of the QUESTION_COUNT positions correct. One wrong answer means
-        // failure.
-        bool succ = (correctCount >= QUESTION_COUNT ? true : false);
+        // Success needs every asked position (at most QUESTION_COUNT) correct. One wrong answer
+        // means failure.
+        bool succ = (correctCount > 0 && correctCount >= Math.Min(QUESTION_COUNT, _quizRoundIndice.Count) ? true : false);
 
         StartCoroutine(ResultEffect(succ));
     }
