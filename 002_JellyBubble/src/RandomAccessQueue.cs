@@ -165,6 +165,7 @@ public class RandomAccessQueue<_QueueData>
 		// set once popped.
 		_container[index].Second |= TaskFlag.tfPoped;
 		if ( index == _refIndicator ) {
+			_priorityIndicator = -1;
 			_refIndicator++;
 			_refIndicator %= _maxQueueData;
 			// A read index of -1 marks the queue as empty.
@@ -244,7 +245,7 @@ public class RandomAccessQueue<_QueueData>
 			}
 		}
 		
-		return _container[_refIndicator].First;
+		return _container[(_refIndicator + pos) % _maxQueueData].First;
 	}
 	
 	/// <summary>
