@@ -110,9 +110,9 @@ namespace SSUnityGameLib
                 }
                 else
                 {
-                    // Extra string args are passed as a single JNI argument array after the URL
+                    // Extra string args are passed as a single string array after the URL
                     // and offset.
-                    jo.Call("showCouponPage", url, timezone_offset, AndroidJNIHelper.CreateJNIArgArray(args));
+                    jo.Call("showCouponPage", url, timezone_offset, args);
                 }
             }
             else
