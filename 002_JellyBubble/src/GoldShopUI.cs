@@ -523,7 +523,7 @@ public class GoldShopUI : MonoBehaviour {
         thisWidth = (int)Mathf.Ceil(_conditionTxt.printedSize.x * txtWidth);
         totalWidth = thisWidth + 7 * 2;
 
-        _conditionWdg.width = totalWidth * 4;
+        _conditionWdg.width = totalWidth;
     }
 
     /// <summary>Reset item position in list</summary>
