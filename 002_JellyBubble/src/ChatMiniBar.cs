@@ -59,6 +59,11 @@ public class ChatMiniBar : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy() {
+		if (JJChatManager.isAlive && JJChatManager.Instance.MiniChatHandler != null && JJChatManager.Instance.MiniChatHandler.Target == (object)this)
+			JJChatManager.Instance.MiniChatHandler = null;
+	}
+
 	void SetDelegate() {
 		JJChatManager.Instance.MiniChatHandler = delegate(MiniChatMassageHandlerType handleType, ChatItem ci) {
 
