@@ -155,6 +155,14 @@ public class ChatTests
 
 		Assert.True(Player.WaitUntil(() => ListHas("Congratulation Jelly! Accomplished quiz round-1"), 2));
 		Assert.Equal("Congratulation Jelly! Accomplished quiz round-1", miniBar.text);
+
+		// A short one of wide glyphs that leaves the bar less than two glyphs' room: cut, with "...".
+		string wide = new string('가', 31);
+		Chat.SendSystemMessage(wide);
+
+		Assert.DoesNotContain("Exception", Player.Exec("wait 0.5"));
+		Assert.True(ListHas(wide));
+		Assert.EndsWith("...", miniBar.text);
 	}
 
 	[Fact]

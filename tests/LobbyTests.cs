@@ -116,7 +116,8 @@ public class LobbyTests
 		Assert.True(PigHp() < hp);
 		Player.Exec("wait 7");
 
-		Assert.True(UserDataManager.instance.Gold > gold);
+		// The tap's few coins (and the jellyking's own hits'), a gold each.
+		Assert.InRange(UserDataManager.instance.Gold - gold, 1ul, 50ul);
 		Assert.Equal(string.Format("{0:#,0}", UserDataManager.instance.Gold), Label("UI Root/TopBar/Gold/Txt"));
 	}
 
@@ -128,10 +129,15 @@ public class LobbyTests
 			Player.Exec("touch 0.5 0.9");
 			return PigHp() == 0f;
 		}, 10));
+		float fever = Time.time;
 
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.StartItem != null, 20));
 		MapItem item = UserDataManager.instance.StartItem;
 		Assert.Contains(item.Object.name, Player.Exec("dump BottomBar/Lobby/PosItem"));
+		// Every coin of the fever (5 s of them) goes after its 6 s: the lobby keeps only the few
+		// that the jellyking's own hits dropped since (about a hit a second, 1 to 4 coins each).
+		Player.WaitUntil(() => Time.time > fever + 12f, 5);
+		Assert.InRange(Runtime.Objects.Count(go => go.activeInHierarchy && go.name == "Item_gold_small(Clone)"), 0, 24);
 
 		// The run's jellyking takes it when the run starts (Jellyking.SetPlaying).
 		Player.Exec("click BottomBar/Lobby/BtnPlay");

@@ -29,11 +29,18 @@ public class RunTests
 	// columns (giant).
 	static void ServeClearWay()
 	{
+		ServeClearWay(data => { });
+	}
+
+	// The same, edited further.
+	static void ServeClearWay(Action<MsgGameData> edit)
+	{
 		LobbyTests.ServeData(data => {
 			foreach (MsgStage stage in data.stages)
 				stage.rateNinja = stage.rateGiant = stage.rateFlower = stage.rateOverwhelming = stage.rateJetpack = stage.rateMagnet = stage.ratePet = 0f;
 			foreach (MsgSectionLine line in data.sections.SelectMany(section => section.section))
 				line.typeInteger = line.typeInteger.Replace('2', '0');
+			edit(data);
 		}, strings => { });
 	}
 
@@ -218,6 +225,19 @@ public class RunTests
 		Assert.Contains("sprite=bg_2", background);
 		Assert.DoesNotContain("bg_1", background);
 		Assert.True(Player.WaitUntil(() => UserDataManager.instance.Score > 11000, 5));
+	}
+
+	// Past the data's last stage the sections take the last stage's rates, its bonus section too.
+	[Fact]
+	public void PastTheLastStageTheMapGoesOnWithTheBonusSectionOfTheLastStagesRates()
+	{
+		// Data of one stage; a jetpack up past stage two's bonus section (3 to 7 sections in).
+		Run(StartItem(BaseObject.ObjectType.JetPackLobby, 250f), () => ServeClearWay(data => data.stages.RemoveRange(1, data.stages.Count - 1)));
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.CurrentStage == 2, 15));
+
+		Assert.True(Player.WaitUntil(() => Map.AssocFloor2Terrain.Values.Any(t => t.Type == BaseObject.ObjectType.TerrainSection_Bonus), 5));
+		Assert.True(Player.WaitUntil(() => UserDataManager.instance.Score > 20000, 5));
+		Assert.True(Map.AssocFloor2Terrain.Values.Max(t => t.BBox.Top()) > Map.RectClient.Top());
 	}
 
 	[Fact]

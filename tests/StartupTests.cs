@@ -68,4 +68,18 @@ public class StartupTests
 		Player.Exec("click Dialog_notice(Clone)/BtnOK");
 		Assert.True(Runtime.HasQuit);
 	}
+
+	// The game stands still (timeScale 0) under the notice; left open, it quits three real seconds on.
+	[Fact]
+	public void AnExceptionsNoticeLeftOpenQuitsByItselfThreeSecondsLater()
+	{
+		LobbyTests.ToLobby(NewDevice());
+		new GameObject("Faulty").AddComponent<Faulty>();
+
+		Assert.Contains("[weblog] crash", Player.Exec("wait 0.5"));
+		Player.Exec("wait 2");
+		Assert.False(Runtime.HasQuit);
+		Player.Exec("wait 1");
+		Assert.True(Runtime.HasQuit);
+	}
 }
