@@ -614,8 +614,8 @@ public class Jellyking : MonoBehaviour
         }
         else if (writhingVal < 0 && writhingVal > -1)
         {
-            // Falling phase: writhingVal goes from 0 toward -1, so (1 + writhingVal) shrinks the
-            // downward offset from a full jump toward zero.
+            // Falling phase: writhingVal goes from -1 toward 0, so (1 + writhingVal) grows the
+            // downward offset from zero toward a full jump.
             _posMove.y = (float) ((1 + writhingVal) * _jumpLength * _jumpScale * -1);
         }
         else
@@ -3239,8 +3239,8 @@ public class Jellyking : MonoBehaviour
             float heightPrior;
             float heightDiff;
 
-            // The release curve uses the flag set to true. Values run from 0 toward -1, and the +1
-            // below maps them back to 1..0 for the lerp.
+            // The release curve uses the flag set to true. Values run from -1 toward 0, and the +1
+            // below maps them to 0..1 for the lerp.
             double writhingVal = Util.GetInterpRatio(_tmBounce, elasticDuration, true);
 
             if (writhingVal <= -1)

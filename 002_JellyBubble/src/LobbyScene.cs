@@ -677,7 +677,7 @@ public class LobbyScene : BaseScene
     private bool PostTransition(float tmStart, float xg, float yg)
     {
         double ratio = Util.GetInterpRatio(tmStart, _moveCameraDuration, true);
-        float increment = (float)((ratio <= -1) ? 1f : (double)1.0f + ratio);           // 1 ~ 2
+        float increment = (float)((ratio <= -1) ? 1f : (double)1.0f + ratio);           // 0 ~ 1
         if (increment >= 1.0f)
         {
             tmStart += _moveCameraDuration;

@@ -1694,8 +1694,8 @@ public class MainScene : BaseScene
 				}
 
 				paidGem = (int)UserDataManager.instance.WeightPayGem;
-				// When gems are priced, whether revival is offered depends only on being able to
-				// pay, replacing the hero's own check.
+				// When gems are priced, availableResurrection holds whether they can be paid; the
+				// dialog is given true, offers every continue and refuses one the gems don't cover.
 				if (paidGem > 0)
 					availableResurrection = UserDataManager.instance.IsGemPayable((uint)paidGem);
 				else
