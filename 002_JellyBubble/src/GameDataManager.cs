@@ -965,7 +965,7 @@ public class GameDataManager : ScriptableObject
 		// Maps Sunday to 1 through Saturday to 7, the numbering the weekday sets use. Weekday 0
 		// marks a set bound to an open/close date range instead.
 		int weekday = (int)currTime.DayOfWeek + 1;
-		uint appropriateTime = 0;		
+		uint openCategory = 0;		
 		
 		cntBadge = 0;
 		quizSet = null;
@@ -988,14 +988,14 @@ public class GameDataManager : ScriptableObject
 			{
 				quizSet = qs;
 				
-				appropriateTime = GetAppropriateTime( currTime, qs, out cntBadge );
+				openCategory = GetOpenRoundCategory( currTime, qs, out cntBadge );
 				break;
 			}
 		}
 		
 		// Also falls back to the weekday pass when a date set matched but none of its rounds is
 		// open now.
-		if( appropriateTime == 0 )
+		if( openCategory == 0 )
 		{
 			foreach( MsgTodayQuizSet qs in QuizSets )
 			{				
@@ -1003,7 +1003,7 @@ public class GameDataManager : ScriptableObject
 				{						
 					quizSet = qs;
 					
-					appropriateTime = GetAppropriateTime( currTime, qs, out cntBadge );
+					openCategory = GetOpenRoundCategory( currTime, qs, out cntBadge );
 					break;
 				}
 			}
@@ -1011,19 +1011,19 @@ public class GameDataManager : ScriptableObject
 		
 		// Returns the open round's quiz category uid. It returns 0 when no round is open or the
 		// category has no quizzes, and quizSet may still be set in that case.
-		if( appropriateTime != 0 )
+		if( openCategory != 0 )
 		{
-			if (_assocCate2Quiz.TryGetValue(appropriateTime, out todayQuiz)) return appropriateTime;
+			if (_assocCate2Quiz.TryGetValue(openCategory, out todayQuiz)) return openCategory;
 		}
 
 		return 0;
 	}
 	
-	private uint GetAppropriateTime( DateTime currTime, MsgTodayQuizSet qs, out int cntBadge )
+	private uint GetOpenRoundCategory( DateTime currTime, MsgTodayQuizSet qs, out int cntBadge )
 	{
 		int cnt;
 		
-		uint otime = 0;
+		uint category = 0;
 		uint quizCategory = 0;
 		// A round time such as "12:00~12:30" splits into exactly two parts; any other part count
 		// skips the round.
@@ -1056,7 +1056,7 @@ public class GameDataManager : ScriptableObject
 				
 				if( ts1.TotalSeconds >= 0 && ts2.TotalSeconds <= 0 )
 				{
-					otime = quizCategory;
+					category = quizCategory;
 					// Bit cnt of QuizCompleteStat marks round cnt+1 as done, so round 3 checks bit
 					// 2 (value 4). Because the loop stops at the first open round, the badge count
 					// is 0 or 1.
@@ -1067,7 +1067,7 @@ public class GameDataManager : ScriptableObject
 			}
 		}
 		
-		return otime;
+		return category;
 	}
 	
 	public void LoadGameData()
@@ -1081,19 +1081,19 @@ public class GameDataManager : ScriptableObject
 			
 			byte[] databuffer = File.ReadAllBytes( str_path );
 			
-			Serializer _serializer = new Serializer();
+			Serializer serializer = new Serializer();
 			MemoryStream mem = new MemoryStream( databuffer );
 			
-			_gameData = _serializer.Deserialize( mem, null, typeof(MsgGameData) ) as MsgGameData;	
+			_gameData = serializer.Deserialize( mem, null, typeof(MsgGameData) ) as MsgGameData;	
 		}
 		else
 		{
 			TextAsset textAsset = ResourceManager.instance.Load("CommonData/gamedata") as TextAsset;
 			
-			Serializer _serializer2 = new Serializer();
+			Serializer serializer = new Serializer();
 			MemoryStream mem = new MemoryStream( textAsset.bytes );
 			
-			_gameData = _serializer2.Deserialize( mem, null, typeof(MsgGameData) ) as MsgGameData;
+			_gameData = serializer.Deserialize( mem, null, typeof(MsgGameData) ) as MsgGameData;
 		}
 
 		_assocUid2Msg.Clear();

@@ -71,7 +71,7 @@ public class GooglePlayDataManager : MonoBehaviour
         mReadBinaryCallback = (status, data) =>
         {
             Debug.Log("(cloud) Saved Game Binary Read: " + status);
-            var Sz = new Serializer();
+            var serializer = new Serializer();
 
             MsgUser msgUser = null;
             if (status == SavedGameRequestStatus.Success)
@@ -109,7 +109,7 @@ public class GooglePlayDataManager : MonoBehaviour
                     {
                         MemoryStream ms = new MemoryStream(userbyte);
 
-                        msgUser = (MsgUser)Sz.Deserialize(ms, null, typeof(MsgUser));
+                        msgUser = (MsgUser)serializer.Deserialize(ms, null, typeof(MsgUser));
                     }
                 }
             }

@@ -1989,14 +1989,12 @@ public class Jellyking : MonoBehaviour
     private void OnJetpack()
     {
         Protocol.MsgSetting jumplengthlongSetting = GameDataManager.GetSetting("jump_length_long");
-        // The config jetpack duration goes into _jumpDuration, and the fixed 3 goes into
-        // _jumpScale. The local names are the other way round from where their values end up.
-        float scale = _commonDef != null ? _commonDef.charConfig._jetpackDuration : 3f;
-        float duration = 3f;
+        float duration = _commonDef != null ? _commonDef.charConfig._jetpackDuration : 3f;
+        float scale = 3f;
 
         JumpLength = jumplengthlongSetting != null ? jumplengthlongSetting.v_float : 5f;
-        _jumpScale = duration;
-        _jumpDuration = scale;
+        _jumpScale = scale;
+        _jumpDuration = duration;
 
         AccelJetpack();
 
@@ -2189,8 +2187,8 @@ public class Jellyking : MonoBehaviour
         // The scale change is spread over 30 frames, one step each frame. On every step the
         // position is shifted up by half of the change in rendered height, so the bottom stays in
         // place.
-        float xTimesPerSec = (scaleToX - scaleFromX) / 30f;
-        float yTimesPerSec = (scaleToY - scaleFromY) / 30f;
+        float xStepPerFrame = (scaleToX - scaleFromX) / 30f;
+        float yStepPerFrame = (scaleToY - scaleFromY) / 30f;
 
         float scaleX = scaleFromX;
         float scaleY = scaleFromY;
@@ -2201,8 +2199,8 @@ public class Jellyking : MonoBehaviour
         {
             float yInc = renderer.bounds.size.y;
 
-            scaleX += xTimesPerSec;
-            scaleY += yTimesPerSec;
+            scaleX += xStepPerFrame;
+            scaleY += yStepPerFrame;
 
             _tmpVec.Set(scaleX, scaleY, 1f);
 

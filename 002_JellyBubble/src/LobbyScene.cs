@@ -1186,7 +1186,7 @@ public class LobbyScene : BaseScene
     void OnHitPig()
     {
         float maxDuration = _jumpDuration;
-        float minDuration = maxDuration - _minJumpDuration;
+        float durationRange = maxDuration - _minJumpDuration;
 
         if (false == IsStatOn(LobbyStatus.OnShakePig))
         {
@@ -1194,7 +1194,7 @@ public class LobbyScene : BaseScene
         }
 
         float pause = GetDuration();
-        float ratio = 1.0f - (((pause - _minJumpDuration) + 1e-05f) / minDuration);
+        float ratio = 1.0f - (((pause - _minJumpDuration) + 1e-05f) / durationRange);
         int dec = 1 + (int)(ratio / 0.33f);
 
         float tmClick = Time.time;

@@ -62,7 +62,7 @@ public class MainScene : BaseScene
 	protected Dictionary<UIObject, UIObject>	_assocObj2UIObj;
 	protected int			_prevStage;
 	protected int			_nextStage;
-	protected int			_nextChkConst;
+	protected int			_achievementChecksPassed;
 	protected int			_critCombo;		// prop of combo
 	protected int			_comboCount;
 	protected SceneStat		_status;
@@ -274,7 +274,7 @@ public class MainScene : BaseScene
 
 		ResetStat();
 
-		_nextChkConst = 0;
+		_achievementChecksPassed = 0;
 
 		_tmpVec[0].Set(0.0f, 0.0f, 0.0f);
 		_map.RectClient = _rectClient;
@@ -683,14 +683,14 @@ public class MainScene : BaseScene
 		_map.UpdateRunningLine(scroll.scrollVal);
 		_ui.UpdateScore();
 
-		// Achievements are checked once every _distanceAchievement of scroll; _nextChkConst counts
-		// the thresholds already passed.
-		float _distance = _distanceAchievement * _nextChkConst;
+		// Achievements are checked once every _distanceAchievement of scroll;
+		// _achievementChecksPassed counts the thresholds already passed.
+		float _distance = _distanceAchievement * _achievementChecksPassed;
 
 		if (scroll.scrollVal - _distance > _distanceAchievement)
 		{
 			LoginManager.CheckAchievement(UserDataManager.instance.Score);
-			_nextChkConst++;
+			_achievementChecksPassed++;
 		}
 	}
 
@@ -1899,9 +1899,9 @@ public class MainScene : BaseScene
 			// The screen width divided into cells of the hero's width over _GRID_DIVIDER; objSize
 			// is then recomputed so the cells fill the width exactly. With more than 31 cells the
 			// 1 << i shift wraps around.
-			int numLture = (int)(_rectClient.Width() / objSize);
+			int numColumns = (int)(_rectClient.Width() / objSize);
 			
-			objSize = _rectClient.Width() / numLture;
+			objSize = _rectClient.Width() / numColumns;
 			groupWarning = 0;
 			beginWarning = 0;
 			
@@ -1909,7 +1909,7 @@ public class MainScene : BaseScene
 			float deltaY = _rectClient.Top() * 3.0f / 4.0f;
 			_tmpRect.Reset();
 			
-			for (i = 0; i < numLture; i++)
+			for (i = 0; i < numColumns; i++)
 			{
 				// Each bit of warning marks one grid column across the screen; columns are grouped
 				// two at a time into one warning sign placed at the centre of the pair. An odd

@@ -1019,34 +1019,32 @@ public class MapManager : MonoBehaviour
     /// </summary>
     bool DirtyMap(bool isUpper = true)
     {
-        int up, bottom;
-        up = bottom = 0;
-        // The names are swapped: "top" tracks the lowest y and "bottom" the highest, so "up" is
-        // the key of the lowest section. When going up, the lowest section is the one dropped.
-        float top = float.MaxValue;
-        float bot = float.MinValue;
+        int lowestKey, highestKey;
+        lowestKey = highestKey = 0;
+        float lowestY = float.MaxValue;
+        float highestY = float.MinValue;
         foreach (KeyValuePair<int, MapTerrain> ObjByIdx in AssocFloor2Terrain)
         {
             MapTerrain item = ObjByIdx.Value;
-            if (item.Object.transform.position.y < top)
+            if (item.Object.transform.position.y < lowestY)
             {
-                up = ObjByIdx.Key;
-                top = item.Object.transform.position.y;
+                lowestKey = ObjByIdx.Key;
+                lowestY = item.Object.transform.position.y;
             }
-            if (item.Object.transform.position.y > bot)
+            if (item.Object.transform.position.y > highestY)
             {
-                bottom = ObjByIdx.Key;
-                bot = item.Object.transform.position.y;
+                highestKey = ObjByIdx.Key;
+                highestY = item.Object.transform.position.y;
             }
         }
         if (isUpper)
         {
-            DropTerrain(up);
-            DropUnderBlocks(up);
+            DropTerrain(lowestKey);
+            DropUnderBlocks(lowestKey);
         }
         else
         {
-            DropTerrain(bottom);
+            DropTerrain(highestKey);
         }
         // This always returns false.
         return false;
@@ -1541,15 +1539,14 @@ public class MapManager : MonoBehaviour
             {
                 for (ii = 0; ii < _tmpXObjsEx.size; ii++)
 				{
-					float apprHalf, xArea;
+					float itemArea, xArea;
 					xInfo xinfo = _tmpXObjsEx[ii];
                     Bounds bboxEnemy = Util.GetObjectBound(xinfo.xObj.Object);
-                    // This is the full area of the item, not half. An enemy dies when the overlap
-                    // covers more than 1/8 of it. For example, a 2×2 item needs an overlap area
-                    // above 0.5.
-                    apprHalf = bboxItem.size.x * bboxItem.size.y;
+                    // An enemy dies when the overlap covers more than 1/8 of the item's area. For
+                    // example, a 2×2 item needs an overlap area above 0.5.
+                    itemArea = bboxItem.size.x * bboxItem.size.y;
 					xArea = xinfo.xArea.x * xinfo.xArea.y;
-					if(apprHalf * _critHitRatio < xArea)
+					if(itemArea * _critHitRatio < xArea)
 					{
 						MapEnemy enemy = xinfo.xObj as MapEnemy;
 						if(enemy != null)

@@ -410,7 +410,7 @@ public sealed class MapTerrain : BaseObject
     if (_commonDef != null) {
       int i, j, k, z;
       float idxWidth, idxHeight;
-      float rand, colPerSecion, objW, objH, initX, initY;
+      float rand, rowHeight, objW, objH, initX, initY;
       float jumpX, eps;
       Vector3f posPrev = _tmpVec[1];
       Rectanglef sectionRect = _tmpRect[1];
@@ -511,12 +511,12 @@ public sealed class MapTerrain : BaseObject
         _gridNum = (int)rand;
         _gridSize = rectClient.Width() / _gridNum;
         // Pattern row spacing is 1.6 grid units, e.g. gridSize 1 gives 1.6 world units per row.
-        colPerSecion = gridSize * 8f / 5f;
+        rowHeight = gridSize * 8f / 5f;
 
-        rand = bonusSize / colPerSecion;
+        rand = bonusSize / rowHeight;
         j = (int)rand;
         objW = sectionRect.Width() * _gridSize;
-        objH = sectionRect.Height() * colPerSecion;
+        objH = sectionRect.Height() * rowHeight;
         // When the section is taller than the pattern by more than one jump, the pattern is
         // repeated upward until it passes the top; otherwise it is centred once.
         if (BBox.Height() - objH > jumpX) {
@@ -524,24 +524,24 @@ public sealed class MapTerrain : BaseObject
           // rand is the number of whole cells left over horizontally, used as the range for a
           // random x shift.
           rand = (int)((BBox.Width() - objW) / _gridSize + 0.5f);
-          posPrev.y = colPerSecion / 2f + BBox.Bottom();
+          posPrev.y = rowHeight / 2f + BBox.Bottom();
           do {
             float prevY = posPrev.y;
-            initY = posPrev.y + colPerSecion;
+            initY = posPrev.y + rowHeight;
             initX = (_gridSize / 2f) + BBox.Left() + (UnityEngine.Random.Range(0, rand) * _gridSize);
-            BuildTemplateItems(smgSectionLine, z, colPerSecion, _gridSize, initY, initX, posPrev, typeInit, typeLast);
+            BuildTemplateItems(smgSectionLine, z, rowHeight, _gridSize, initY, initX, posPrev, typeInit, typeLast);
             if (posPrev.y <= prevY) {
               break;
             }
           } while (posPrev.y < BBox.Top());
         } else {
           // Vertical offset in whole rows that centres the pattern, rounded to nearest.
-          idxHeight = (int)((BBox.Height() - objH) / 2f / colPerSecion + 0.5f);
+          idxHeight = (int)((BBox.Height() - objH) / 2f / rowHeight + 0.5f);
           if (idxHeight < eps) {
             idxHeight = 0;
           }
           
-          initY = (_gridSize / 2f) + BBox.Bottom() + idxHeight * colPerSecion;
+          initY = (_gridSize / 2f) + BBox.Bottom() + idxHeight * rowHeight;
           
           idxWidth = (int)((BBox.Width() - objW) / 2f / _gridSize + 0.5f);
           if (idxWidth < eps) {
@@ -549,7 +549,7 @@ public sealed class MapTerrain : BaseObject
           }
           initX = (_gridSize / 2f) + BBox.Left() + (UnityEngine.Random.Range(0, idxWidth) * _gridSize);
           
-          BuildTemplateItems(smgSectionLine, z, colPerSecion, _gridSize, initY, initX, posPrev, typeInit, typeLast);
+          BuildTemplateItems(smgSectionLine, z, rowHeight, _gridSize, initY, initX, posPrev, typeInit, typeLast);
         }
 
 
@@ -652,8 +652,8 @@ public sealed class MapTerrain : BaseObject
         
         ypos = bb.size.y;
         // The full enemy height is halved below, so the enemy rests on the block top.
-        float ehalfy = enemyBound.size.y;
-        _tmpVec[0].Set(0f, ypos / 2 + ehalfy / 2, 0f);
+        float enemyHeight = enemyBound.size.y;
+        _tmpVec[0].Set(0f, ypos / 2 + enemyHeight / 2, 0f);
         
         if (typeEnemy == BaseObject.ObjectType.EnemySpike) {
           _tmpVec[0].x = (_gridSize / 2f) + _gridIndices[idx] * _gridSize - bb.size.x / 2;
@@ -682,8 +682,8 @@ public sealed class MapTerrain : BaseObject
         Bounds itemBound = JellyBubble.Util.GetObjectBound(item.Object);
 
         float ypos = bb.size.y;
-        float ihalfy = itemBound.size.y;
-        _tmpVec[0].Set(0f, ypos / 2 + ihalfy / 2, 0f);
+        float itemHeight = itemBound.size.y;
+        _tmpVec[0].Set(0f, ypos / 2 + itemHeight / 2, 0f);
         _tmpVec[0].x = (_gridSize / 2f) + _gridIndices[idx] * _gridSize - bb.size.x / 2;
         MapBlock block = (MapBlock)(parent);
         block.OccupiedBitIndex |= (uint)(1 << _gridIndices[idx]);
@@ -1034,7 +1034,7 @@ public sealed class MapTerrain : BaseObject
 
   public void SetFever(float gridSize) {
     if (!IsObjectStatOn((BaseObject.ObjectStat)TerrainStat.SetFever) && _commonDef != null) {
-      int i, j, lim1, lim2;
+      int i, j, cols, rows;
       float rate, rand, scale;
       float basePotionRate = 0f;
       uint gold;
@@ -1049,10 +1049,10 @@ public sealed class MapTerrain : BaseObject
       gridSize = gridSize * 2;
 
       rand = BBox.Width() / gridSize;
-      lim1 = (int)rand;
-      gridSize = BBox.Width() / lim1;
+      cols = (int)rand;
+      gridSize = BBox.Width() / cols;
       rand = (BBox.Height()) / gridSize;
-      lim2 = (int)rand;
+      rows = (int)rand;
 
       rate = 0f;
       Vector3f pos = new Vector3f();
@@ -1060,8 +1060,8 @@ public sealed class MapTerrain : BaseObject
       // again.
       RemoveChildren(Children);
 
-      for (j = 0; j < lim2; j++) {
-        for (i = 0; i < lim1; i++) {
+      for (j = 0; j < rows; j++) {
+        for (i = 0; i < cols; i++) {
           MapItem item = null;
           pos.Set(BBox.Min.x + (gridSize * i) + (gridSize / 2f), BBox.Min.y + (gridSize * j) + (gridSize / 2f), 0f);
           // Positions are relative to the section centre.
