@@ -367,7 +367,7 @@ public class ItemAI : MonoBehaviour
             if ( ratio <= -1.0 )
             {
                 // free fall - acceleration
-                ratio = JellyBubble.Util.CalcFreeFallAmount( _durationDown, 60.0f );
+                ratio = JellyBubble.Util.CalcFreeFallAmount( _durationDown, Constants.AppSetting._targetFps );
                 _posMove.y += (float)ratio * move * -1.0f;
                 _posMove.x += Self.MoveSpeed;
 
@@ -449,7 +449,7 @@ public class ItemAI : MonoBehaviour
         ratio = JellyBubble.Util.GetInterpRatio( _tmStart, _durationUp, false );
         if ( ratio >= 1.0f )
         {
-            ratio = JellyBubble.Util.CalcFreeFallAmount( _durationDown, 60.0f );
+            ratio = JellyBubble.Util.CalcFreeFallAmount( _durationDown, Constants.AppSetting._targetFps );
             _posMove.x = (float)1.0f * moveX;
             _posMove.y = (float)1.0f * moveY;
             

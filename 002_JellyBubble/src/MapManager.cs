@@ -1403,7 +1403,7 @@ public class MapManager : MonoBehaviour
             posX = Random.Range(obj.BBox.Left(), obj.BBox.Right());
             posY = Random.Range(obj.BBox.Bottom(), obj.BBox.Top());
             //Random bubble
-            item = Random.Range(35, 40);
+            item = Random.Range((int)BaseObject.ObjectType.Bubble_J, (int)BaseObject.ObjectType.Bubble_Y + 1);
 
             MapItem mapItem = GameDataManager.instance.FetchObject((BaseObject.ObjectType)item) as MapItem;
             if (mapItem != null)
@@ -1457,7 +1457,7 @@ public class MapManager : MonoBehaviour
             posX = Random.Range(mbObj.BBox.Left(), mbObj.BBox.Right());
             posY = Random.Range(mbObj.BBox.Bottom(), mbObj.BBox.Top());
             //Random pet
-            item = Random.Range(46, 56);
+            item = Random.Range((int)BaseObject.ObjectType.Bubble_Pet1, (int)BaseObject.ObjectType.Bubble_Pet10 + 1);
 
             MapItem mapItem = GameDataManager.instance.FetchObject((BaseObject.ObjectType)item) as MapItem;
             if (mapItem != null)

@@ -332,7 +332,7 @@ public sealed class MapTerrain : BaseObject
               if (_addItems[i] == BaseObject.ObjectType.Bubble_Pet1) {
                 // Random.Range with ints excludes the upper bound, so the pet type is one of
                 // 46..55.
-                int idxPet = UnityEngine.Random.Range(46, 56);
+                int idxPet = UnityEngine.Random.Range((int)BaseObject.ObjectType.Bubble_Pet1, (int)BaseObject.ObjectType.Bubble_Pet10 + 1);
                 _addItems[i] = (BaseObject.ObjectType)idxPet;
               }
               InsertItem(_addItems[i], block, multFactorLevel);
@@ -587,8 +587,8 @@ public sealed class MapTerrain : BaseObject
   private int GetCountableItemCount() {
     int i, cnt = 0;
     for (i = 0; i < Children.size; i++) {
-      if ((int)Children[i].Type >= 24 &&
-        (int)Children[i].Type <= 27) {
+      if ((int)Children[i].Type >= (int)BaseObject.ObjectType.Gem &&
+        (int)Children[i].Type <= (int)BaseObject.ObjectType.PotionSmall) {
         cnt++;
       }
     }
@@ -789,8 +789,8 @@ public sealed class MapTerrain : BaseObject
                 k = children.size - 1;
               }
               k = (k % children.size);
-              if ((int)children[k].Type >= 6 &&
-                (int)children[k].Type <= 17) {
+              if ((int)children[k].Type >= (int)BaseObject.ObjectType.BlockNormal1 &&
+                (int)children[k].Type <= (int)BaseObject.ObjectType.BlockVertical2) {
                 _tmpVec[1].Set(_tmpVec[0].Vec);
                 absDelta = Mathf.Abs(l == 1 ? _tmpVec[0].y - children[k].Object.transform.localPosition.y : children[k].Object.transform.localPosition.y - _tmpVec[0].y);
                 if (absDelta < delta) {
@@ -1164,43 +1164,43 @@ public sealed class MapTerrain : BaseObject
   }
 
   private bool IsNormalBlock(BaseObject.ObjectType type) {
-    if ((int)type >= 6 &&
-      (int)type <= 10) {
+    if ((int)type >= (int)BaseObject.ObjectType.BlockNormal1 &&
+      (int)type <= (int)BaseObject.ObjectType.BlockNormal5) {
       return true;
     }
     return false;
   }
   private bool IsFragileBlock(BaseObject.ObjectType type) {
-    if ((int)type >= 11 &&
-      (int)type <= 13) {
+    if ((int)type >= (int)BaseObject.ObjectType.BlockFragile1 &&
+      (int)type <= (int)BaseObject.ObjectType.BlockFragile3) {
       return true;
     }
     return false;
   }
   private bool IsMovableBlock(BaseObject.ObjectType type) {
-    if ((int)type >= 14 &&
-      (int)type <= 17) {
+    if ((int)type >= (int)BaseObject.ObjectType.BlockHorizontal1 &&
+      (int)type <= (int)BaseObject.ObjectType.BlockVertical2) {
       return true;
     }
     return false;
   }
   private bool IsVertivalMovableBlock(BaseObject.ObjectType type) {
-    if ((int)type >= 16 &&
-      (int)type <= 17) {
+    if ((int)type >= (int)BaseObject.ObjectType.BlockVertical1 &&
+      (int)type <= (int)BaseObject.ObjectType.BlockVertical2) {
       return true;
     }
     return false;
   }
   private bool IsHorizontalMovableBlock(BaseObject.ObjectType type) {
-    if ((int)type >= 14 &&
-      (int)type <= 15) {
+    if ((int)type >= (int)BaseObject.ObjectType.BlockHorizontal1 &&
+      (int)type <= (int)BaseObject.ObjectType.BlockHorizontal2) {
       return true;
     }
     return false;
   }
   private bool IsPossibleTobeEnemy(BaseObject.ObjectType type) {
-    if ( (int)type > 7 &&
-      (int)type <= 10) {
+    if ( (int)type > (int)BaseObject.ObjectType.BlockNormal2 &&
+      (int)type <= (int)BaseObject.ObjectType.BlockNormal5) {
       return true;
     }
     return false;

@@ -920,7 +920,7 @@ public class QuizGameUI : MonoBehaviour
         ShowResultGold(true);
 
         // reset gold text
-        uint fullGoldAmount = rewardSingle * 10 + rewardRound;
+        uint fullGoldAmount = rewardSingle * QUESTION_COUNT + rewardRound;
         SetResultGold(fullGoldAmount, true);
         SetResultGold(_gainGolds, false);
 

@@ -125,9 +125,9 @@ public class SceneBgMotion : MonoBehaviour
 		// Random start index into the three scale and alpha steps.
 		_scaleFactor = UnityEngine.Random.Range(0, 3);
 		int cnt=0;
-		// Object types 82 to 83 inclusive are the cloud prefabs picked at random.
-		const int curr = 82;
-		const int max = 83;
+		// Object types BgCloud1_1 to BgCloud1_2 inclusive are the cloud prefabs picked at random.
+		const int curr = (int)BaseObject.ObjectType.BgCloud1_1;
+		const int max = (int)BaseObject.ObjectType.BgCloud1_2;
 		//	init
 		for (int idx=0;idx<_posBgClouds.Length;++idx)
 		{
