@@ -218,7 +218,7 @@ public class ChatMiniBar : MonoBehaviour {
 			if (_miniChatTxt.printedSize.x + fontSize * 2 > _miniChatTxt.localSize.x) {
 				// The first guess is one character per font size, at most the text's length. For
 				// example, a width of 300 with font size 20 gives 15 characters.
-				int num = Mathf.Min((int)((float)_miniChatTxt.localSize.x / fontSize), orgStr.Length);
+				int num = Mathf.Min((int)(_miniChatTxt.localSize.x / fontSize), orgStr.Length);
 				bool bFitted = false;
 				bool bShrunk = false;
 

@@ -366,7 +366,7 @@ public class DialogResult : MonoBehaviour {
 			string path = string.Format( "UI/Dialog_Pet{0}", slotNumber );
 			GameObject prefab = Resources.Load( path ) as GameObject;
 			GameObject item = UnityEngine.Object.Instantiate( prefab ) as GameObject;
-			item.transform.parent = (Transform)_trophiesBar.transform;
+			item.transform.parent = _trophiesBar.transform;
 			_tmpVec.Set( _tmpRect.Center() );
 			item.transform.localPosition = _tmpVec.Vec;
 			item.transform.localScale = new Vector3( 1, 1, 1 );
@@ -688,8 +688,8 @@ public class DialogResult : MonoBehaviour {
 
 		// The random message index spans 1 to rndRange inclusive, because the integer Random.Range
 		// excludes its upper bound.
-		rndRange = (int)( shareCritereaSet != null ? shareCritereaSet.v_int : 1 );
-		multiple = (float)( tClonegoldMultiSet != null ? tClonegoldMultiSet.v_float : 10.0f );
+		rndRange = shareCritereaSet != null ? shareCritereaSet.v_int : 1;
+		multiple = tClonegoldMultiSet != null ? tClonegoldMultiSet.v_float : 10.0f;
 
 		// Dialog that encourages sharing(When player satisfies the condition)
 		goldAmount = (uint)Mathf.RoundToInt( (float)_gainScore * multiple );

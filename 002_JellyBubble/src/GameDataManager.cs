@@ -1281,7 +1281,7 @@ public class GameDataManager : ScriptableObject
 			MsgSetting msg = GetSetting("localpush_reward_duration" );
 			// The reward window in seconds comes from the setting, with a default of 3600 when the
 			// setting is missing.
-			availableTime = msg != null ? (int)msg.v_int : 3600;
+			availableTime = msg != null ? msg.v_int : 3600;
 			
 			
 			loopCnt = -1;

@@ -332,7 +332,7 @@ public class ItemAI : MonoBehaviour
             ratio = JellyBubble.Util.GetInterpRatio( _tmStart, _durationUp / cnt, false );
             if ( ratio >= 1.0f )
             {
-                _posMove.y = (float)1.0f * move;
+                _posMove.y = move;
                 _posMove.x += Self.MoveSpeed;
                 
                 _tmpPos.Set( Self.PosMove[0].Vec + _posMove.Vec );
@@ -450,8 +450,8 @@ public class ItemAI : MonoBehaviour
         if ( ratio >= 1.0f )
         {
             ratio = JellyBubble.Util.CalcFreeFallAmount( _durationDown, Constants.AppSetting._targetFps );
-            _posMove.x = (float)1.0f * moveX;
-            _posMove.y = (float)1.0f * moveY;
+            _posMove.x = moveX;
+            _posMove.y = moveY;
             
             _tmpPos.Set( Self.PosMove[0].Vec + _posMove.Vec );
             transform.position = _tmpPos.Vec;

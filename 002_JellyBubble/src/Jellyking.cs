@@ -507,7 +507,7 @@ public class Jellyking : MonoBehaviour
         {
             amount = Util.GetInterpRatio(_tmStart, duration, false);
             value = (float) amount;
-            _posMove.y = (float) (value * _jumpLength * _jumpScale);
+            _posMove.y = value * _jumpLength * _jumpScale;
 
             // 소멸 애니메이션 순간 중복 발생을 피하기 위해 조금 일찍 제거
             if (amount > 0.7f && UserDataManager.instance.IsStatOn(UserDataManager.UserStat.OnJetpack))
@@ -534,7 +534,7 @@ public class Jellyking : MonoBehaviour
             // JumpDistanceReduceRate
             amount = CalcFreeFallAmount(duration);
             value = (float) (amount);
-            _posMove.y += (float) (value * _jumpLength * _jumpScale);
+            _posMove.y += value * _jumpLength * _jumpScale;
 
             if (MapProp.RunningLine >= line)
             {
@@ -548,7 +548,7 @@ public class Jellyking : MonoBehaviour
             // it is above -1; otherwise the value is clamped to 1.
             value = amount > -1 ? (float) (1 + amount) : 1;
 
-            _posMove.y = (float) (value * _jumpLength * _jumpScale);
+            _posMove.y = value * _jumpLength * _jumpScale;
 
             // Once the acceleration curve reaches full speed, the motion switches to uniform.
             if (value >= 1)
@@ -584,7 +584,7 @@ public class Jellyking : MonoBehaviour
 
             OnNormalJump();
 
-            _posMove.y = (float) (1 * _jumpLength * _jumpScale);
+            _posMove.y = _jumpLength * _jumpScale;
 
             // Waiting at the peak applies only while still rising. StartToStayOnPeak sets the
             // direction to 0, so this branch cannot fire twice.

@@ -762,7 +762,7 @@ public class LoginManager : MonoBehaviourSingleton<LoginManager>
 
     public static void RemoveStat(LoginStat del)
     {
-        _status = (LoginStat)(_status & ~(del));
+        _status = _status & ~(del);
     }
 
     public static void ResetStat()

@@ -414,7 +414,7 @@ public class MainScene : BaseScene
 			}
 			else if (act == MapManager.Action.MoveRunningLine)
 			{
-				OnMoveRunningLine((float)arg1);
+				OnMoveRunningLine(arg1);
 			}
 			else if (act == MapManager.Action.JellykingStart)
 			{

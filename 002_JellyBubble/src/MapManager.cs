@@ -735,7 +735,7 @@ public class MapManager : MonoBehaviour
                     bFoundSet = false;
                     if (ObjByIdx.Value.GetType() == typeof(MapTerrain))
                     {
-                        MapTerrain mapObject = ObjByIdx.Value as MapTerrain;
+                        MapTerrain mapObject = ObjByIdx.Value;
                         if (mapObject.SpatialSets.size > 0)
                         {
                             HittestSpatialSet(mapObject, layerMask, queryBBox, ref hitObjsEx);
@@ -860,7 +860,7 @@ public class MapManager : MonoBehaviour
     {
         foreach (KeyValuePair<int, MapTerrain> ObjByIdx in AssocFloor2Terrain)
         {
-            MapTerrain obj = ObjByIdx.Value as MapTerrain;
+            MapTerrain obj = ObjByIdx.Value;
             ReleaseChildren(obj.Children);
             GameDataManager.instance.ReturnObject(obj);
         }
@@ -1259,17 +1259,17 @@ public class MapManager : MonoBehaviour
                 float maxTimeRange = _commonDef != null ? _commonDef.mapConfig._maxIdleBubbleTime : 90;
                 if (ratePopBubble > _epsilonTime)
                 {
-                    if (Random.Range((float)0, (float)1) < ratePopBubble)
+                    if (Random.Range(0f, 1f) < ratePopBubble)
                     {
                         PopBubble();
                         ratePopBubble = _commonDef != null ? _commonDef.mapConfig._ratePopBubble : 0.1f;
-                        idleTime = Random.Range((float)minTimeRange, (float)maxTimeRange);
+                        idleTime = Random.Range(minTimeRange, maxTimeRange);
                     }
                 }
                 else
                 {
                     ratePopBubble = _commonDef != null ? _commonDef.mapConfig._ratePopBubble : 0.1f;
-                    idleTime = Random.Range((float)minTimeRange, (float)maxTimeRange);
+                    idleTime = Random.Range(minTimeRange, maxTimeRange);
                 }
             }
             else
@@ -1301,17 +1301,17 @@ public class MapManager : MonoBehaviour
                 float maxTimeRange = _commonDef != null ? _commonDef.mapConfig._maxIdleBubbleTime : 90;
                 if (ratePopBubble > _epsilonTime)
                 {
-                    if (Random.Range((float)0, (float)1) < ratePopBubble)
+                    if (Random.Range(0f, 1f) < ratePopBubble)
                     {
                         PopPet();
                         ratePopBubble = _commonDef != null ? _commonDef.mapConfig._ratePopBubble : 0.1f;
-                        idleTime = Random.Range((float)minTimeRange, (float)maxTimeRange);
+                        idleTime = Random.Range(minTimeRange, maxTimeRange);
                     }
                 }
                 else
                 {
                     ratePopBubble = _commonDef != null ? _commonDef.mapConfig._ratePopBubble : 0.1f;
-                    idleTime = Random.Range((float)minTimeRange, (float)maxTimeRange);
+                    idleTime = Random.Range(minTimeRange, maxTimeRange);
                 }
             }
             else
@@ -1613,7 +1613,7 @@ public class MapManager : MonoBehaviour
             // Three sections are kept at each end of the stage. For example, 150 with a section
             // length of 10 gives (150-60)/10 = 9, so the bonus starts at section 3 to 12.
             int critBonusSecidx = (int)((critSemibossSectionLength - sectionLength * 3 * 2f) / sectionLength);
-            _bonusSectionIndex = Random.Range(0, (int)(critBonusSecidx + 1)) + 3;
+            _bonusSectionIndex = Random.Range(0, critBonusSecidx + 1) + 3;
         }
     }
 

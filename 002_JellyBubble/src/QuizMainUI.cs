@@ -626,7 +626,7 @@ public class QuizMainUI : MonoBehaviour {
                 if ((allStat & stat) == stat) {
                     LockCategory(i, true);
                     EnableButton(i, false);
-                    SetCategoryStat(i, (int)STAT_COMPLETE);
+                    SetCategoryStat(i, STAT_COMPLETE);
                 }
                 else if (cateUid != 0 && (cate_id == cateUid)) {
                     // _currCateUid stays 0 when no round matches. OnBtnRoundStart then ignores
@@ -634,12 +634,12 @@ public class QuizMainUI : MonoBehaviour {
                     _currCateUid = cateUid;
                     LockCategory(i, false);
                     EnableButton(i, true);
-                    SetCategoryStat(i, (int)STAT_UNLOCK);
+                    SetCategoryStat(i, STAT_UNLOCK);
                 }
                 else {
                     LockCategory(i, true);
                     EnableButton(i, false);
-                    SetCategoryStat(i, (int)STAT_LOCK);
+                    SetCategoryStat(i, STAT_LOCK);
                 }
             }
         }

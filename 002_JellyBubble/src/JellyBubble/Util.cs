@@ -609,7 +609,7 @@ namespace JellyBubble
 			if(labels.Length > 0)
 			{
 				// fontDst is loaded only when labels exist. A failed load changes nothing.
-				Font f = (Font)Resources.Load<Font>(fontDst);
+				Font f = Resources.Load<Font>(fontDst);
 				if(f != null)
 				{
 					foreach(UILabel label in labels)
