@@ -378,8 +378,7 @@ public class LoginManager : MonoBehaviourSingleton<LoginManager>
             if (score >= achievementList[i].targetAmount)
             {
                 float percent = 100;
-                string gkey = String.Empty;
-                gkey = achievementList[i].playstoreId;
+                string gkey = achievementList[i].playstoreId;
                 if (!String.IsNullOrEmpty(gkey))
                 {
                     SSUnityGameCenter.Instance.ReportAchievementProgress(gkey, percent);

@@ -1685,7 +1685,6 @@ public class MapManager : MonoBehaviour
         int row;
         int type = 0;
         int cntTypes = 1;
-        float strink = _gridSize;
         // These alias shared buffers owned by the terrain and by this manager. _tmpPos[3] is used
         // only here, so other methods do not overwrite it between frames.
         Rectanglef rectItem = terrain.TempRect[1];
@@ -1728,7 +1727,7 @@ public class MapManager : MonoBehaviour
                 }
             }
 
-            float col = strink;
+            float col = _gridSize;
             _tmpPos[0].Set(0, 0, 0);
             terrain.BBox.Set(_tmpPos[0].Vec, RectClient.Width(), sectionLength);
 

@@ -1209,7 +1209,7 @@ public class QuizGameUI : MonoBehaviour
     {
         // One full turn in _targetFps frames. At 60 fps that is 6 degrees per frame, or about one
         // second.
-        float amountRotate = 360f / (Constants.AppSetting._targetFps * 1f);
+        float amountRotate = 360f / Constants.AppSetting._targetFps;
         float deltaRot = 0f;
 
         while(deltaRot < 360f)
@@ -1236,7 +1236,7 @@ public class QuizGameUI : MonoBehaviour
         if(sprite != null)
         {
             // The fade also lasts _targetFps frames.
-            float fadeAmount = 1f / (Constants.AppSetting._targetFps * 1f);
+            float fadeAmount = 1f / Constants.AppSetting._targetFps;
             float alpha = 1f;
             while(alpha > 0f)
             {
