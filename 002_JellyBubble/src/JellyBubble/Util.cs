@@ -34,12 +34,12 @@ namespace JellyBubble
             {
                 pos = (time / duration);
             }
-            // These early returns give 0 before the start, and 1 (falling) or -1 (rising) at or
-            // past the end. They also cover a duration of 0: the division above then yields
-            // infinity or NaN without throwing, and one of these returns wins.
+            // These early returns give 0 before the start, and 1 (bIncrease false) or -1
+            // (bIncrease true) at or past the end. They also cover a duration of 0: the division
+            // above then yields infinity or NaN without throwing, and one of these returns wins.
             if (time <= 0) return 0;
             if (time >= duration) return bIncrease ? -1 : 1;
-            // Rising example: a quarter of the way in, pos is 0.75 and the result is -(1.5 -
+            // With bIncrease true: a quarter of the way in, pos is 0.75 and the result is -(1.5 -
             // 0.5625) = -0.9375.
             return EvaluateBezierPoint3(pos, _ctrl_pts[index]);
         }
