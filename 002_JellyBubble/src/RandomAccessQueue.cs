@@ -96,12 +96,14 @@ public class RandomAccessQueue<_QueueData>
 		if ( _maxQueueData == 0 )	return;;
 		// always re-allocated
 		int sz = _container.Count;
-		// Whenever the stored count differs from capacity, the list is replaced by an empty one
-		// before the write.
+		// Whenever the stored count differs from capacity, the list is replaced by one holding a
+		// slot for each index before the write.
 		if ( sz != _maxQueueData ) {
 			_container.Clear();
 			// pre allocated for peform efficency. 
 			_container = new List<Pair<_QueueData, TaskFlag>>(_maxQueueData);
+			for ( int i=0; i < _maxQueueData; ++i )
+				_container.Add(new Pair<_QueueData, TaskFlag>());
 		}
 		// A key already queued is ignored, so each key is held at most once; key 0 means no key.
 		if ( _assocKey2Indi.Count > 0 && _assocKey2Indi.ContainsKey(key) )	return;
